@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class KCExplode : MonoBehaviour 
+{
+	// Update is called once per frame
+	void Update () 
+	{
+		if(GameObject.Find("_KC Global Variable - do not destroy") && !GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().optimizeAppSlow)
+		{
+			MeshExploder choosenGameObject = gameObject.GetComponent<MeshExploder>();
+			choosenGameObject.Explode();
+
+			if(gameObject)
+			{
+				Destroy(gameObject);
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using System;
+
+public sealed class MonoPInvokeCallbackAttribute : Attribute {
+	public MonoPInvokeCallbackAttribute(Type type) {
+	}
+}
