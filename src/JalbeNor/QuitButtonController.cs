@@ -145,7 +145,7 @@ public class QuitButtonController : MonoBehaviour
                               obj.SetActive(true);
 							  // Each matched menu must carry a quitMenuTest component or this
 							  // throws.
-							  obj.GetComponent<quitMenuTest>().quitActive= true;
+							  obj.GetComponent<quitMenu>().quitActive= true;
 						   }
 					}
 				
@@ -279,7 +279,7 @@ public class QuitButtonController : MonoBehaviour
 						   if("Quit Menu" == obj.name || "Quit Menu Test" == obj.name) {
 							  PlayerPrefs.SetInt("FromEnrty",1);
                               obj.SetActive(true);
-							  obj.GetComponent<quitMenuTest>().quitActive= true;
+							  obj.GetComponent<quitMenu>().quitActive= true;
 						   }
 						 }
 					 }

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The build list the engine would hold. Each scene builder lives in its own file
+/// (Scene0PreAd.cs ... Scene4SampleLevel.cs) and builds the scene's objects in code.
+/// </summary>
+public static partial class Scenes
+{
+    public static void RegisterAll()
+    {
+        Engine.RegisterScene(0, "PreAd", () => BuildPreAd());
+        Engine.RegisterScene(1, "Entry_Page", () => BuildEntryPage());
+        Engine.RegisterScene(2, "Level_Manager", () => BuildLevelManager());
+        Engine.RegisterScene(3, "Game", () => BuildGame());
+        Engine.RegisterScene(4, "Sample_Level", () => BuildSampleLevel());
+    }
+
+    static partial void BuildPreAd();
+    static partial void BuildEntryPage();
+    static partial void BuildLevelManager();
+    static partial void BuildGame();
+    static partial void BuildSampleLevel();
+    static partial void PrintBoard();
+
+    public static void ShowBoard() { PrintBoard(); }
+}

@@ -1,0 +1,148 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using UnityEngine;
+
+namespace QualatraWeb
+{
+	/// <summary>
+	/// Web helper of the ad scripts: each read of <see cref="Instance"/> makes a new helper on an
+	/// object of its own, so requests run side by side. A retrieve call posts the form and sets
+	/// <see cref="status"/> when done: on success <see cref="error"/> is null and the result is
+	/// set; on failure or time-out <see cref="error"/> holds the reason and the network counts
+	/// as offline for a while (<see cref="KCNetwork.KCOffline"/>).
+	/// </summary>
+	public class KCWeb : MonoBehaviour
+	{
+		public bool status = false;          //!< true once the request has ended (either way)
+		public string error = null;          //!< null on success, else why it failed
+		public string textResult;            //!< the answer as text
+		public Texture2D imageResult;        //!< the answer as image (retrieveImage)
+		public byte[] bytesResult;           //!< the answer's bytes
+		public string filename;              //!< the answer's file name without extension
+
+		/// <summary>A new helper on a new object (call destroyInstance when done).</summary>
+		public static KCWeb Instance
+		{
+			get
+			{
+				GameObject go = new GameObject("KCWeb");
+				return go.AddComponent<KCWeb>();
+			}
+		}
+
+		public void retrieveText(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool keepAcrossScenes = false)
+		{
+			Begin(url, form, noAnswerSeconds, timeoutSeconds, keepAcrossScenes, false);
+		}
+
+		public void retrieveImage(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool keepAcrossScenes = false)
+		{
+			Begin(url, form, noAnswerSeconds, timeoutSeconds, keepAcrossScenes, true);
+		}
+
+		public void retrieveBinary(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool keepAcrossScenes = false)
+		{
+			Begin(url, form, noAnswerSeconds, timeoutSeconds, keepAcrossScenes, false);
+		}
+
+		/// <summary>Removes the helper and its object.</summary>
+		public void destroyInstance()
+		{
+			if (this != null && gameObject != null) Destroy(gameObject);
+		}
+
+		void Begin(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool keep, bool image)
+		{
+			status = false;
+			error = null;
+			textResult = null;
+			imageResult = null;
+			bytesResult = null;
+			filename = null;
+			if (keep) DontDestroyOnLoad(gameObject);
+			StartCoroutine(Retrieve(url, form, noAnswerSeconds, timeoutSeconds, image));
+		}
+
+		IEnumerator Retrieve(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool image)
+		{
+			// HTTP runs in real time, so the time limits are measured on the wall clock.
+			Stopwatch clock = Stopwatch.StartNew();
+			WWW www = form != null ? new WWW(url, form) : new WWW(url);
+			while (!www.isDone)
+			{
+				double elapsed = clock.Elapsed.TotalSeconds;
+				if (elapsed >= timeoutSeconds || (elapsed >= noAnswerSeconds && !Answered(www)))
+				{
+					Fail("time-out after " + noAnswerSeconds + "/" + timeoutSeconds + " s: " + url);
+					yield break;
+				}
+				yield return null;
+			}
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				Fail(www.error);
+				yield break;
+			}
+			bytesResult = www.bytes;
+			textResult = www.text;
+			filename = FileNameOf(www, url);
+			if (image)
+			{
+				imageResult = www.texture;
+				if (imageResult == null)
+				{
+					Fail("no image: " + url);
+					yield break;
+				}
+			}
+			status = true;
+		}
+
+		void Fail(string why)
+		{
+			error = why;
+			KCNetwork.KCOffline();
+			status = true;
+		}
+
+		static bool Answered(WWW www)
+		{
+			Dictionary<string, string> headers = www.responseHeaders;
+			return headers != null && headers.Count > 0;
+		}
+
+		/// <summary>The name in Content-Disposition, else the URL's last segment, without extension.</summary>
+		static string FileNameOf(WWW www, string url)
+		{
+			string name = null;
+			Dictionary<string, string> headers = www.responseHeaders;
+			if (headers != null)
+			{
+				foreach (KeyValuePair<string, string> h in headers)
+				{
+					if (h.Key.ToLowerInvariant() != "content-disposition") continue;
+					int at = h.Value.IndexOf("filename=");
+					if (at >= 0)
+					{
+						name = h.Value.Substring(at + 9).Trim();
+						int semi = name.IndexOf(';');
+						if (semi >= 0) name = name.Substring(0, semi);
+						name = name.Trim().Trim('"');
+					}
+				}
+			}
+			if (string.IsNullOrEmpty(name))
+			{
+				name = url;
+				int q = name.IndexOfAny(new char[] { '?', '#' });
+				if (q >= 0) name = name.Substring(0, q);
+				name = name.TrimEnd('/');
+				name = name.Substring(name.LastIndexOf('/') + 1);
+			}
+			int dot = name.LastIndexOf('.');
+			if (dot > 0) name = name.Substring(0, dot);
+			return name;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The picture a tutorial level shows over the grid: SetTexture loads the named texture through
+/// Resources onto its renderer; Grid shows and hides the renderer.
+/// </summary>
+public class HowToShowImage : MonoBehaviour
+{
+    public static HowToShowImage instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void SetTexture(string textureName)
+    {
+        Texture2D texture = Resources.Load(textureName) as Texture2D;
+        if (null == texture)
+        {
+            Debug.LogWarning("HowToShowImage: no texture " + textureName);
+            return;
+        }
+        renderer.material.mainTexture = texture;
+    }
+}
