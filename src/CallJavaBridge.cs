@@ -146,7 +146,7 @@ public class CallJavaBridge : MonoBehaviour
 			
 			System.IntPtr value2 = getUserParams();
 			string userParams = Marshal.PtrToStringAnsi(value2);
-			userParams = myAppName + "&"  + userParams;
+			userParams = "&"  + userParams;
 			
 			myQuery = "own_apps=" + ownApps + "&app_ver=" + myBundleIdentifierAndroid + "&app_name=" + myAppName + userParams;
 	

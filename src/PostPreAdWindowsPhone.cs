@@ -151,6 +151,7 @@ public class PostPreAdWindowsPhone : MonoBehaviour
 		myQuery = "own_apps=" + myBundleIdentifier + "&app_ver=" + myAppVersion + "&app_name=" + myAppName + "&app_id=" + myBundleIdentifier + "&app_la=" + Application.systemLanguage + userParams;
 	
 		GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_build_id = myBundleIdentifier;
+		GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_query = myQuery;
 
 		if(GameObject.Find("Loading Indicator")) {
 			GameObject.Find("Loading Indicator").GetComponent<loadingActivityIndicator>().enabled = false;

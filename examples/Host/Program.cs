@@ -49,7 +49,7 @@ public static class Program
                 Engine.Tap(Engine.ScreenPointOf(go)); Engine.Frames(3); break;
             case "tapat": Engine.Tap(new Vector2(F(a[1]), F(a[2]))); Engine.Frames(3); break;
             case "swipe":
-                Engine.Swipe(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); Engine.Frames(3); break;
+                Engine.Swipe(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); Engine.Frames(7); break;
             case "click":
                 int n = 1;
                 string label = rest;

@@ -15,12 +15,7 @@ public static partial class Scenes
 {
     static partial void BuildPreAd()
     {
-        GameObject cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        Camera camera = cam.AddComponent<Camera>();
-        camera.orthographic = true;
-        camera.orthographicSize = 5f;
-        cam.transform.position = new Vector3(0f, 0f, -10f);
+        MainCamera();
 
         // Built first: the pre-ad and the optimizer look it up when they wake.
         GameObject indicator = new GameObject("Loading Indicator");

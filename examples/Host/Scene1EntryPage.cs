@@ -12,12 +12,7 @@ public static partial class Scenes
 {
     static partial void BuildEntryPage()
     {
-        GameObject cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        Camera camera = cam.AddComponent<Camera>();
-        camera.orthographic = true;
-        camera.orthographicSize = 5f;
-        cam.transform.position = new Vector3(0f, 0f, -10f);
+        MainCamera();
 
         GameObject tool = new GameObject("ENTRY_PAGE_TOOL");
         EntryPageTool ept = tool.AddComponent<EntryPageTool>();

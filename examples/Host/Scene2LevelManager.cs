@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using JalbeNor;
+using CylaLia;
 
 public static partial class Scenes
 {
@@ -10,12 +11,7 @@ public static partial class Scenes
 	/// </summary>
 	static partial void BuildLevelManager()
 	{
-		GameObject cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		Camera c = cam.AddComponent<Camera>();
-		c.orthographic = true;
-		c.orthographicSize = 5f;
-		cam.transform.position = new Vector3(0, 0, -10);
+		MainCamera();
 
 		GameObject tool = new GameObject("LEVEL_MANAGER_TOOL");
 		LevelManagerTool lmt = tool.AddComponent<LevelManagerTool>();
@@ -28,9 +24,9 @@ public static partial class Scenes
 
 	/// <summary>
 	/// LEVEL_MANAGER_PORTRAIT / _LANDSCAPE prefab: LevelManager, two group pages (groups 1-3, and
-	/// group 4 coming soon), Level_PAGE with 10 level buttons, previous/next, back to groups,
-	/// banner title, entry-page button and the TextTool. World: 6 x 10 units portrait, 16 x 10
-	/// landscape (orthographic size 5).
+	/// group 4 coming soon; each Group with its Lock and OK children and a GroupArt), Level_PAGE
+	/// with 10 level buttons, previous/next, back to groups, banner title, entry-page button and
+	/// the TextTool. World: 6 x 10 units portrait, 16 x 10 landscape (orthographic size 5).
 	/// </summary>
 	static GameObject LevelManagerLayout(bool landscape)
 	{
@@ -62,6 +58,7 @@ public static partial class Scenes
 				grp.groupNumber = groups[i, 0];
 				grp.levelsCount = groups[i, 1];
 				grp.isComingSoon = groups[i, 2] == 1;
+				g.AddComponent<GroupArt>();
 				LmQuad("Lock", g.transform, x + 1.2f, y, 0.5f, 0.5f);
 				LmQuad("OK", g.transform, x + 1.2f, y, 0.5f, 0.5f).renderer.enabled = false;
 			}
@@ -103,5 +100,27 @@ public static partial class Scenes
 		Vector3 ps = parent.lossyScale;
 		go.transform.localScale = new Vector3(w / ps.x, h / ps.y, 1);
 		return go;
+	}
+}
+
+/// <summary>
+/// Stands in for a group sprite's art: while the group is on screen it writes "Group N" through
+/// TextTool, with what the sprite shows: " (coming soon)", or " (locked)" / " OK" when Group
+/// shows its Lock / OK child.
+/// </summary>
+public class GroupArt : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		Group g = GetComponent<Group>();
+		Vector3 s = Camera.main.WorldToScreenPoint(transform.position);
+		if(null == TextTool.instance || s.x < 0 || s.x > Screen.width) return;
+		string state = g.isComingSoon ? " (coming soon)" : transform.GetChild(0).renderer.enabled ? " (locked)"
+			: transform.GetChild(1).renderer.enabled ? " OK" : string.Empty;
+		TextTool.instance.labels.Add("Group " + g.groupNumber + state);
+		TextTool.instance.positions.Add(new Vector2(transform.position.x, transform.position.y));
+		TextTool.instance.alignments.Add(TextAnchor.MiddleCenter);
+		TextTool.instance.fontSizes.Add(TextTool.instance.fontSize);
+		TextTool.instance.colors.Add(TextTool.instance.color);
 	}
 }

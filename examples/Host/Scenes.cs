@@ -23,4 +23,16 @@ public static partial class Scenes
     static partial void PrintBoard();
 
     public static void ShowBoard() { PrintBoard(); }
+
+    /// <summary>Each scene's main camera: orthographic, size 5, at the origin looking down z.</summary>
+    public static Camera MainCamera()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        Camera camera = cam.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 5f;
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        return camera;
+    }
 }

@@ -76,12 +76,16 @@ namespace DraraDor
 		/// </summary>
 		int Advance(int group, int level)
 		{
-			if (level < LevelManager.GetLevelsCountInGroup(group))
+			int levelsCount = LevelManager.GetLevelsCountInGroup(group);
+			if (level < levelsCount && LevelManager.GetLastUnlockedLevelInGroup(group) == level)
 			{
-				if (LevelManager.GetLastUnlockedLevelInGroup(group) == level)
-				{
-					LevelManager.UnlockNextLevelInGroup(group, level + 1);
-				}
+				LevelManager.UnlockNextLevelInGroup(group, level + 1);
+				LevelManager.SetCurrentLevelInCurrentGroup(level + 1);
+				return NEXT_LEVEL;
+			}
+			if (level != levelsCount)
+			{
+				// A replayed earlier level only moves the current level on.
 				LevelManager.SetCurrentLevelInCurrentGroup(level + 1);
 				return NEXT_LEVEL;
 			}

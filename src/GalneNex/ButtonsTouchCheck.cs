@@ -19,21 +19,14 @@ public class ButtonsTouchCheck : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		
-		// The page opens on the entry page set with the options set hidden.
-		buttonsTransforms = buttonsEntryPage;
-		SetActiveButtons(buttonsEntryPage, true);
-		SetActiveButtons(buttonsOptions, false);
 	}
 	
+	/// <summary>Shows or hides every button of a set.</summary>
 	public static void SetActiveButtons(Transform[] buttons, bool active)
 	{
-		if(buttons == null) return;
-		
 		foreach(Transform button in buttons)
 		{
-			if(button != null)
-				button.gameObject.SetActive(active);
+			button.gameObject.SetActive(active);
 		}
 	}
 	
@@ -82,16 +75,12 @@ public class ButtonsTouchCheck : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The first active button of the current set whose rect (position +- lossyScale/2) holds the point.
+	/// The first button of the current set whose rect (position +- lossyScale/2) holds the point.
 	/// </summary>
 	Transform GetTouchedButton(Vector3 worldPoint)
 	{
-		if(buttonsTransforms == null) return null;
-		
 		foreach(Transform button in buttonsTransforms)
 		{
-			if(button == null || !button.gameObject.activeInHierarchy) continue;
-			
 			Rect buttonRect = new Rect(button.position.x - button.lossyScale.x * 0.5f,
 			                           button.position.y - button.lossyScale.y * 0.5f,
 			                           button.lossyScale.x,

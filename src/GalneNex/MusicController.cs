@@ -17,18 +17,11 @@ public class MusicController : MonoBehaviour
 		
 		// A saved 0 from the music check box starts the music stopped.
 		stopSoundFromOptions = UnityEngine.PlayerPrefs.GetInt("MusicActive", 1) == 0;
-		
-		if(audio != null)
-		{
-			audio.loop = true;
-			audio.playOnAwake = false;
-		}
+		audio.loop = true;
 	}
 	
 	void Update()
 	{
-		if(audio == null) return;
-		
 		if(stopSoundFromOptions)
 		{
 			if(audio.isPlaying)

@@ -87,10 +87,9 @@ namespace JalbeNor
 			return CylaLia.PlayerPrefs.GetInt(GroupKey(LAST_UNLOCKED_TAG, group), 1);
 		}
 
-		/// <summary>Unlocks up to level; progress never goes back.</summary>
+		/// <summary>Makes level the last unlocked one of the group (levelsCount + 1: group done).</summary>
 		public static void UnlockNextLevelInGroup(int group, int level)
 		{
-			if(level <= GetLastUnlockedLevelInGroup(group)) return;
 			CylaLia.PlayerPrefs.SetInt(GroupKey(LAST_UNLOCKED_TAG, group), level);
 			CylaLia.PlayerPrefs.Save();
 		}
@@ -167,8 +166,7 @@ namespace JalbeNor
 			mode = show ? Mode.GroupShow : Mode.ShowLevels;
 			for(int i = 0; i < groupPages.Count; i++)
 			{
-				if(null == groupPages[i]) continue;
-				if(show && i < pageStarts.Length)
+				if(show)
 				{
 					groupPages[i].transform.position = pageStarts[i];
 					groupPages[i].targetPos = pageStarts[i];
@@ -254,37 +252,18 @@ namespace JalbeNor
 		{
 			if(null != BannerLevelManager.instance)
 				BannerLevelManager.instance.text = mode == Mode.GroupShow ? "Groups" : "Group " + GetCurrentGroup();
-			if(null == TextTool.instance) return;
+			if(null == TextTool.instance || mode != Mode.ShowLevels) return;
 
-			if(mode == Mode.ShowLevels)
+			int g = GetCurrentGroup();
+			for(int i = 0; i < ButtonCount(); i++)
 			{
-				int g = GetCurrentGroup();
-				for(int i = 0; i < ButtonCount(); i++)
-				{
-					int level = LevelOfButton(i);
-					if(level > levelsCount) continue;
-					Transform b = levelPage.transform.GetChild(i);
-					bool open = level <= lastUnlockedLevel;
-					AddText(open ? level.ToString() : "locked", b.position, open ? TextTool.instance.color : Color.gray);
-					int stars = GetStars(g, level);
-					if(stars > 0) AddText(new string('*', stars), b.position - new Vector3(0, b.lossyScale.y * 0.3f, 0), Color.yellow);
-				}
-				return;
-			}
-
-			// Group names on the page in view, with their state.
-			float camX = null == Camera.main ? 0f : Camera.main.transform.position.x;
-			foreach(GroupPage gp in groupPages)
-			{
-				if(Mathf.Abs(gp.targetPos.x - camX) > gp.transform.lossyScale.x * 0.5f) continue;
-				for(int i = 0; i < gp.transform.childCount; i++)
-				{
-					Group grp = gp.transform.GetChild(i).GetComponent<Group>();
-					if(null == grp) continue;
-					string state = grp.isComingSoon ? " (coming soon)" : !grp.isUnlocked ? " (locked)"
-						: GetLastUnlockedLevelInGroup(grp.groupNumber) > grp.levelsCount ? " OK" : string.Empty;
-					AddText("Group " + grp.groupNumber + state, grp.transform.position, TextTool.instance.color);
-				}
+				int level = LevelOfButton(i);
+				if(level > levelsCount) continue;
+				Transform b = levelPage.transform.GetChild(i);
+				bool open = level <= lastUnlockedLevel;
+				AddText(open ? level.ToString() : "locked", b.position, open ? TextTool.instance.color : Color.gray);
+				int stars = GetStars(g, level);
+				if(stars > 0) AddText(new string('*', stars), b.position - new Vector3(0, b.lossyScale.y * 0.3f, 0), Color.yellow);
 			}
 		}
 

@@ -143,7 +143,7 @@ public class QuitButtonController : MonoBehaviour
 						   if("Quit Menu" == obj.name || "Quit Menu Test" == obj.name) {
 							  PlayerPrefs.SetInt("FromEnrty",1);
                               obj.SetActive(true);
-							  // Each matched menu must carry a quitMenuTest component or this
+							  // Each matched menu must carry a quitMenu component or this
 							  // throws.
 							  obj.GetComponent<quitMenu>().quitActive= true;
 						   }

@@ -20,49 +20,38 @@ namespace LibXML
 
         private readonly SortedDictionary<int, string> _levels = new SortedDictionary<int, string>();
 
-        public static GameStateData instance
-        {
-            get
-            {
-                if (null == _instance)
-                {
+        public static GameStateData instance {
+            get {
+                if (null == _instance) {
                     _instance = new GameStateData();
                 }
                 return _instance;
             }
         }
 
-        public void LoadData()
-        {
+        public void LoadData() {
             string saved = Path.Combine(Application.persistentDataPath, FILE_NAME);
-            if (File.Exists(saved) && Read(saved))
-            {
+            if (File.Exists(saved) && Read(saved)) {
                 return;
             }
             string shipped = Path.Combine(AppContext.BaseDirectory, "LibXML", FILE_NAME);
-            if (!File.Exists(shipped) || !Read(shipped))
-            {
+            if (!File.Exists(shipped) || !Read(shipped)) {
                 Debug.LogError("GameStateData: cannot read the level file " + shipped);
             }
         }
 
-        private bool Read(string path)
-        {
+        private bool Read(string path) {
             _levels.Clear();
-            try
-            {
-                foreach (XElement e in XDocument.Load(path).Root.Elements("Level"))
-                {
+            try {
+                foreach (XElement e in XDocument.Load(path).Root.Elements("Level")) {
                     int number;
-                    if (int.TryParse((string) e.Attribute("number"), out number))
-                    {
+                    if (int.TryParse((string) e.Attribute("number"), out number)) {
                         _levels[number] = e.Value.Trim();
                     }
                 }
                 return true;
             }
-            catch (Exception ex)
-            {
+            catch (Exception ex) {
                 Debug.LogError("GameStateData: " + path + ": " + ex.Message);
                 _levels.Clear();
                 return false;
@@ -72,8 +61,7 @@ namespace LibXML
         /// <summary>
         /// The stored layout of the level, or "" when there is none.
         /// </summary>
-        public string GetLevelString(int level)
-        {
+        public string GetLevelString(int level) {
             string s;
             return _levels.TryGetValue(level, out s) ? s : string.Empty;
         }
@@ -81,21 +69,17 @@ namespace LibXML
         /// <summary>
         /// Sets the level's layout, or removes the level when remove is true.
         /// </summary>
-        public void ManageData(int level, string data, bool remove)
-        {
-            if (remove)
-            {
+        public void ManageData(int level, string data, bool remove) {
+            if (remove) {
                 _levels.Remove(level);
                 return;
             }
             _levels[level] = null == data ? string.Empty : data;
         }
 
-        public void SaveData()
-        {
+        public void SaveData() {
             XElement root = new XElement("GameStateData");
-            foreach (KeyValuePair<int, string> kv in _levels)
-            {
+            foreach (KeyValuePair<int, string> kv in _levels) {
                 root.Add(new XElement("Level", new XAttribute("number", kv.Key), kv.Value));
             }
             Directory.CreateDirectory(Application.persistentDataPath);

@@ -15,13 +15,11 @@ namespace QualatraGameTutorial
         private float _elapsed;
         private bool _moving;
 
-        void Awake()
-        {
+        void Awake() {
             Show(false);
         }
 
-        public void SetHand(Vector3 from, Vector3 to)
-        {
+        public void SetHand(Vector3 from, Vector3 to) {
             _from = from;
             _to = to;
             _elapsed = 0f;
@@ -31,18 +29,15 @@ namespace QualatraGameTutorial
             Send("OnDownHandMessage");
         }
 
-        void Update()
-        {
-            if (!_moving)
-            {
+        void Update() {
+            if (!_moving) {
                 return;
             }
             _elapsed += Time.deltaTime;
             float t = seconds > 0f ? Mathf.Clamp01(_elapsed / seconds) : 1f;
             Vector3 p = Vector3.Lerp(_from, _to, t);
             transform.position = new Vector3(p.x, p.y, transform.position.z);
-            if (t < 1f)
-            {
+            if (t < 1f) {
                 Send("OnDragHandMessage");
                 return;
             }
@@ -51,18 +46,14 @@ namespace QualatraGameTutorial
             Send("OnUpHandMessage");
         }
 
-        private void Show(bool visible)
-        {
-            if (null != renderer)
-            {
+        private void Show(bool visible) {
+            if (null != renderer) {
                 renderer.enabled = visible;
             }
         }
 
-        private void Send(string message)
-        {
-            if (null != TetrisColor.Grid.instance)
-            {
+        private void Send(string message) {
+            if (null != TetrisColor.Grid.instance) {
                 TetrisColor.Grid.instance.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
             }
         }

@@ -66,19 +66,10 @@ namespace QualatraWeb
 
 		IEnumerator Retrieve(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool image)
 		{
-			// HTTP runs in real time, so the time limits are measured on the wall clock.
-			Stopwatch clock = Stopwatch.StartNew();
 			WWW www = form != null ? new WWW(url, form) : new WWW(url);
-			while (!www.isDone)
-			{
-				double elapsed = clock.Elapsed.TotalSeconds;
-				if (elapsed >= timeoutSeconds || (elapsed >= noAnswerSeconds && !Answered(www)))
-				{
-					Fail("time-out after " + noAnswerSeconds + "/" + timeoutSeconds + " s: " + url);
-					yield break;
-				}
-				yield return null;
-			}
+			StartCoroutine(Watch(www, url, noAnswerSeconds, timeoutSeconds));
+			yield return www;
+			if (status) yield break;   // the watch gave up on it first
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Fail(www.error);
@@ -89,14 +80,36 @@ namespace QualatraWeb
 			filename = FileNameOf(www, url);
 			if (image)
 			{
-				imageResult = www.texture;
-				if (imageResult == null)
+				imageResult = new Texture2D(2, 2);
+				if (!imageResult.LoadImage(bytesResult))
 				{
+					imageResult = null;
 					Fail("no image: " + url);
 					yield break;
 				}
+				imageResult.name = filename;
 			}
 			status = true;
+		}
+
+		/// <summary>
+		/// Gives up on the request when no answer has begun after noAnswerSeconds, or it has not
+		/// ended after timeoutSeconds. HTTP runs in real time, so the limits are wall-clock time.
+		/// </summary>
+		IEnumerator Watch(WWW www, string url, float noAnswerSeconds, float timeoutSeconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!www.isDone && !status)
+			{
+				double elapsed = clock.Elapsed.TotalSeconds;
+				if (elapsed >= timeoutSeconds || (elapsed >= noAnswerSeconds && !Answered(www)))
+				{
+					Fail("time-out after " + (elapsed >= timeoutSeconds ? timeoutSeconds : noAnswerSeconds) + " s: " + url);
+					www.Dispose();
+					yield break;
+				}
+				yield return null;
+			}
 		}
 
 		void Fail(string why)

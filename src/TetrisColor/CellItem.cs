@@ -13,8 +13,7 @@ namespace TetrisColor
         /// Grid's type numbers: the colours are 1..7 (its "&lt; 8" test), the specials 8..14.
         /// Saved strings store these numbers, so the values must not change.
         /// </summary>
-        public enum CELL_TYPE
-        {
+        public enum CELL_TYPE {
             Blue = 1,
             Green,
             Lblue,
@@ -39,19 +38,22 @@ namespace TetrisColor
         private int _movingTo = -1;
         private float _speed;
 
+        void Awake() {
+            // A new item starts its countdown from timerInit; a loaded item gets both values from
+            // its saved string afterwards.
+            timer = timerInit;
+        }
+
         /// <summary>
         /// Back to one cell's size after the item leaves the preview.
         /// </summary>
-        public void SetInitLocalScale()
-        {
+        public void SetInitLocalScale() {
             transform.localScale = new Vector3(Grid.instance.cellWidth, Grid.instance.cellHeight, 0.1f);
         }
 
-        void Update()
-        {
+        void Update() {
             Grid grid = Grid.instance;
-            if (null == grid || null == grid.cells || gridIndex < 0 || gridIndex >= grid.cells.Count)
-            {
+            if (gridIndex < 0 || gridIndex >= grid.cells.Count) {
                 isOnTargetGridCell = false;
                 _movingTo = -1;
                 return;
@@ -62,22 +64,18 @@ namespace TetrisColor
             float dist = Vector2.Distance(new Vector2(pos.x, pos.y), new Vector2(target.x, target.y));
 
             // A new target sets the speed so the whole way takes half a movement step at most.
-            if (_movingTo != gridIndex)
-            {
+            if (_movingTo != gridIndex) {
                 _movingTo = gridIndex;
-                _speed = Mathf.Max(dist, grid.cellHeight) / (0.5f * Mathf.Max(grid.delayMovement, 0.05f));
+                _speed = Mathf.Max(dist, grid.cellHeight) / (0.5f * grid.delayMovement);
             }
 
-            if (dist > 0.0001f)
-            {
+            if (dist > 0.0001f) {
                 float step = _speed * Time.deltaTime;
-                if (step >= dist)
-                {
+                if (step >= dist) {
                     pos.x = target.x;
                     pos.y = target.y;
                 }
-                else
-                {
+                else {
                     pos.x += (target.x - pos.x) * step / dist;
                     pos.y += (target.y - pos.y) * step / dist;
                 }
@@ -87,8 +85,7 @@ namespace TetrisColor
             isOnTargetGridCell = dist <= 0.0001f;
 
             if (cellType == CELL_TYPE.TntTimer && isOnTargetGridCell && timer > 0f
-                && grid.state == Grid.STATE.Running && grid.cellItems.Contains(this))
-            {
+                && grid.state == Grid.STATE.Running && grid.cellItems.Contains(this)) {
                 timer = Mathf.Max(0f, timer - Time.deltaTime);
             }
         }

@@ -25,16 +25,14 @@ namespace TetrisColor
         private bool _pressedInGrid;
         private Vector3 _pressPos;
 
-        void Awake()
-        {
+        void Awake() {
             instance = this;
         }
 
         /// <summary>
         /// Called before each new piece: a press begun on the old piece does not act on the new one.
         /// </summary>
-        public void Init()
-        {
+        public void Init() {
             _pressedButton = null;
             _pressedInGrid = false;
         }
@@ -43,39 +41,31 @@ namespace TetrisColor
         /// Rotates the three-item piece around its middle item: a row becomes a column (left item
         /// on top) and a column a row (top item on the right), only into free cells inside the grid.
         /// </summary>
-        public void GestureUp()
-        {
+        public void GestureUp() {
             Grid g = Grid.instance;
             List<CellItem> s = Piece();
-            if (s.Count != Grid.CELL_ITEMS_PER_OBJ)
-            {
+            if (s.Count != Grid.CELL_ITEMS_PER_OBJ) {
                 return;
             }
             int mid = s[1].gridIndex, r = mid / g.cols, c = mid % g.cols, first, last;
-            if (s[0].gridIndex == mid - 1 && s[2].gridIndex == mid + 1 && s[0].gridIndex / g.cols == r && s[2].gridIndex / g.cols == r)
-            {
-                if (r < 1 || r + 1 >= g.rows)
-                {
+            if (s[0].gridIndex == mid - 1 && s[2].gridIndex == mid + 1 && s[0].gridIndex / g.cols == r && s[2].gridIndex / g.cols == r) {
+                if (r < 1 || r + 1 >= g.rows) {
                     return;
                 }
                 first = mid - g.cols;
                 last = mid + g.cols;
             }
-            else if (s[0].gridIndex == mid - g.cols && s[2].gridIndex == mid + g.cols)
-            {
-                if (c < 1 || c + 1 >= g.cols)
-                {
+            else if (s[0].gridIndex == mid - g.cols && s[2].gridIndex == mid + g.cols) {
+                if (c < 1 || c + 1 >= g.cols) {
                     return;
                 }
                 first = mid + 1;
                 last = mid - 1;
             }
-            else
-            {
+            else {
                 return;
             }
-            if (!g.IsFreeCellIndexGrid(first) || !g.IsFreeCellIndexGrid(last))
-            {
+            if (!g.IsFreeCellIndexGrid(first) || !g.IsFreeCellIndexGrid(last)) {
                 return;
             }
             s[0].gridIndex = first;
@@ -86,55 +76,41 @@ namespace TetrisColor
         /// Cycles the piece's types: each item moves on to the next cell of the piece (in grid
         /// index order), the last one back to the first cell.
         /// </summary>
-        public void GestureClick()
-        {
+        public void GestureClick() {
             List<CellItem> s = Piece();
-            if (s.Count < 2)
-            {
+            if (s.Count < 2) {
                 return;
             }
             int lastIndex = s[s.Count - 1].gridIndex;
-            for (int i = s.Count - 1; i > 0; i--)
-            {
+            for (int i = s.Count - 1; i > 0; i--) {
                 s[i].gridIndex = s[i - 1].gridIndex;
             }
             s[0].gridIndex = lastIndex;
         }
 
-        public void GestureLeft(float distance)
-        {
+        public void GestureLeft(float distance) {
             Shift(0, -1, Steps(distance, Grid.instance.cellWidth));
         }
 
-        public void GestureRight(float distance)
-        {
+        public void GestureRight(float distance) {
             Shift(0, 1, Steps(distance, Grid.instance.cellWidth));
         }
 
-        public void GestureDown(float distance)
-        {
+        public void GestureDown(float distance) {
             Shift(1, 0, Steps(distance, Grid.instance.cellHeight));
         }
 
-        private static int Steps(float distance, float cellSize)
-        {
-            return cellSize > 0f ? Mathf.RoundToInt(Mathf.Abs(distance) / cellSize) : 0;
+        private static int Steps(float distance, float cellSize) {
+            return Mathf.RoundToInt(Mathf.Abs(distance) / cellSize);
         }
 
         /// <summary>
         /// The falling items sorted by grid index.
         /// </summary>
-        private List<CellItem> Piece()
-        {
+        private List<CellItem> Piece() {
             List<CellItem> list = new List<CellItem>();
-            if (null == Grid.instance || null == Grid.instance.currentCellItems)
-            {
-                return list;
-            }
-            foreach (CellItem ci in Grid.instance.currentCellItems)
-            {
-                if (null != ci && ci.gridIndex >= 0)
-                {
+            foreach (CellItem ci in Grid.instance.currentCellItems) {
+                if (null != ci) {
                     list.Add(ci);
                 }
             }
@@ -146,33 +122,26 @@ namespace TetrisColor
         /// Moves the piece one cell at a time, up to the given count, while every item's next cell
         /// is inside the grid and holds no landed item.
         /// </summary>
-        private void Shift(int dRow, int dCol, int times)
-        {
+        private void Shift(int dRow, int dCol, int times) {
             Grid g = Grid.instance;
             List<CellItem> piece = Piece();
-            for (int n = 0; n < times && piece.Count > 0; n++)
-            {
-                foreach (CellItem ci in piece)
-                {
+            for (int n = 0; n < times; n++) {
+                foreach (CellItem ci in piece) {
                     int r = ci.gridIndex / g.cols + dRow, c = ci.gridIndex % g.cols + dCol;
-                    if (r < 0 || r >= g.rows || c < 0 || c >= g.cols || !g.IsFreeCellIndexGrid(r * g.cols + c))
-                    {
+                    if (r < 0 || r >= g.rows || c < 0 || c >= g.cols || !g.IsFreeCellIndexGrid(r * g.cols + c)) {
                         return;
                     }
                 }
-                foreach (CellItem ci in piece)
-                {
+                foreach (CellItem ci in piece) {
                     ci.gridIndex += dRow * g.cols + dCol;
                 }
             }
         }
 
-        void Update()
-        {
+        void Update() {
             Grid g = Grid.instance;
             // The tutorial plays the gestures itself; control comes back when it ends.
-            if (null == g || Grid.isTutorialGoing || g.state == Grid.STATE.GameOver || g.state == Grid.STATE.LevelConstructor)
-            {
+            if (Grid.isTutorialGoing || g.state == Grid.STATE.GameOver || g.state == Grid.STATE.LevelConstructor) {
                 Init();
                 return;
             }
@@ -180,40 +149,32 @@ namespace TetrisColor
             // Press and release frames only, touch first, as the other button classes read them.
             bool isDown;
             Vector3 screen;
-            if (Input.touchCount > 0)
-            {
-                if (Input.GetTouch(0).phase.Equals(TouchPhase.Began))
-                {
+            if (Input.touchCount > 0) {
+                if (Input.GetTouch(0).phase.Equals(TouchPhase.Began)) {
                     isDown = true;
                 }
-                else if (Input.GetTouch(0).phase.Equals(TouchPhase.Ended))
-                {
+                else if (Input.GetTouch(0).phase.Equals(TouchPhase.Ended)) {
                     isDown = false;
                 }
-                else
-                {
+                else {
                     return;
                 }
                 screen = Input.GetTouch(0).position;
             }
-            else if (Input.GetMouseButtonDown(0))
-            {
+            else if (Input.GetMouseButtonDown(0)) {
                 isDown = true;
                 screen = Input.mousePosition;
             }
-            else if (Input.GetMouseButtonUp(0))
-            {
+            else if (Input.GetMouseButtonUp(0)) {
                 isDown = false;
                 screen = Input.mousePosition;
             }
-            else
-            {
+            else {
                 return;
             }
 
             Vector3 w = Camera.main.ScreenToWorldPoint(screen);
-            if (isDown)
-            {
+            if (isDown) {
                 _pressPos = w;
                 _pressedButton = ButtonAt(w);
                 _pressedInGrid = null == _pressedButton
@@ -222,43 +183,34 @@ namespace TetrisColor
                 return;
             }
 
-            if (null != _pressedButton)
-            {
+            if (null != _pressedButton) {
                 // A button acts when pressed and released on it.
                 GameObject b = _pressedButton;
                 _pressedButton = null;
-                if (ButtonAt(w) == b)
-                {
+                if (ButtonAt(w) == b) {
                     ButtonAction(b);
                 }
                 return;
             }
 
-            if (_pressedInGrid && g.state == Grid.STATE.Running)
-            {
+            if (_pressedInGrid && g.state == Grid.STATE.Running) {
                 _pressedInGrid = false;
                 float dx = w.x - _pressPos.x, dy = w.y - _pressPos.y;
-                if (Mathf.Abs(dx) < 0.5f * g.cellWidth && Mathf.Abs(dy) < 0.5f * g.cellHeight)
-                {
+                if (Mathf.Abs(dx) < 0.5f * g.cellWidth && Mathf.Abs(dy) < 0.5f * g.cellHeight) {
                     GestureClick();
                 }
-                else if (Mathf.Abs(dy) > Mathf.Abs(dx))
-                {
-                    if (dy > 0f)
-                    {
+                else if (Mathf.Abs(dy) > Mathf.Abs(dx)) {
+                    if (dy > 0f) {
                         GestureUp();
                     }
-                    else
-                    {
+                    else {
                         GestureDown(-dy);
                     }
                 }
-                else if (dx < 0f)
-                {
+                else if (dx < 0f) {
                     GestureLeft(-dx);
                 }
-                else
-                {
+                else {
                     GestureRight(dx);
                 }
             }
@@ -268,81 +220,62 @@ namespace TetrisColor
         /// <summary>
         /// The visible button whose rectangle (centred on it, sized by its lossyScale) holds the point.
         /// </summary>
-        private GameObject ButtonAt(Vector3 w)
-        {
+        private GameObject ButtonAt(Vector3 w) {
             GameObject[] buttons = { buttonPause, buttonRestartLevel, buttonHome, buttonLeft, buttonRight, buttonDown, buttonRotate, buttonChangeColor };
-            foreach (GameObject b in buttons)
-            {
-                if (null == b || !b.activeSelf || null == b.renderer || !b.renderer.enabled)
-                {
+            foreach (GameObject b in buttons) {
+                if (!b.activeSelf || !b.renderer.enabled) {
                     continue;
                 }
                 Transform t = b.transform;
                 Rect rect = new Rect(t.position.x - t.lossyScale.x * 0.5f, t.position.y - t.lossyScale.y * 0.5f, t.lossyScale.x, t.lossyScale.y);
-                if (rect.Contains(new Vector3(w.x, w.y, 0f)))
-                {
+                if (rect.Contains(new Vector3(w.x, w.y, 0f))) {
                     return b;
                 }
             }
             return null;
         }
 
-        private void ButtonAction(GameObject b)
-        {
+        private void ButtonAction(GameObject b) {
             Grid g = Grid.instance;
-            if (b == buttonPause)
-            {
-                if (g.state == Grid.STATE.Running)
-                {
+            if (b == buttonPause) {
+                if (g.state == Grid.STATE.Running) {
                     g.state = Grid.STATE.Paused;
                 }
-                else if (g.state == Grid.STATE.Paused)
-                {
+                else if (g.state == Grid.STATE.Paused) {
                     g.state = Grid.STATE.Running;
                 }
             }
-            else if (b == buttonRestartLevel)
-            {
-                // A fresh load of the scene starts the level anew (no resume).
-                PlayerPrefs.SetInt("RESUME_ENABLED", 0);
+            else if (b == buttonRestartLevel) {
+                // A fresh load of the scene starts the level anew (RESUME_ENABLED is 0 by now).
                 Application.LoadLevel(Application.loadedLevel);
             }
-            else if (b == buttonHome)
-            {
+            else if (b == buttonHome) {
                 // The game is saved running, so Resume continues it.
-                if (g.state == Grid.STATE.Paused)
-                {
+                if (g.state == Grid.STATE.Paused) {
                     g.state = Grid.STATE.Running;
                 }
                 g.SaveGrid();
                 PlayerPrefs.SetInt("TetrisColor.ControlButtons.ButtonHome", 1);
                 PlayerPrefs.SetInt("HomeButtonPressedInGame", 1);
                 JalbeNor.LevelManager.SetReturnedFromGame(true);
-                PlayerPrefs.Save();
                 Application.LoadLevel(2);
             }
-            else if (g.state != Grid.STATE.Running)
-            {
+            else if (g.state != Grid.STATE.Running) {
                 return;
             }
-            else if (b == buttonLeft)
-            {
+            else if (b == buttonLeft) {
                 GestureLeft(g.cellWidth);
             }
-            else if (b == buttonRight)
-            {
+            else if (b == buttonRight) {
                 GestureRight(g.cellWidth);
             }
-            else if (b == buttonDown)
-            {
+            else if (b == buttonDown) {
                 GestureDown(g.rows * g.cellHeight);
             }
-            else if (b == buttonRotate)
-            {
+            else if (b == buttonRotate) {
                 GestureUp();
             }
-            else if (b == buttonChangeColor)
-            {
+            else if (b == buttonChangeColor) {
                 GestureClick();
             }
         }

@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EffectsManager : MonoBehaviour
 {
-    public enum EffectType
-    {
+    public enum EffectType {
         TntExplosion,
         ConcreteExplosion,
         ElectricExplosion,
@@ -22,29 +21,20 @@ public class EffectsManager : MonoBehaviour
                       iceExplosion;
     public float effectSeconds = 1f;
 
-    void Awake()
-    {
+    void Awake() {
         Instance = this;
     }
 
-    public void PlayEffect(EffectType type, Vector3 position)
-    {
+    public void PlayEffect(EffectType type, Vector3 position) {
         GameObject prefab = concreteExplosion;
-        if (EffectType.TntExplosion == type)
-        {
+        if (EffectType.TntExplosion == type) {
             prefab = tntExplosion;
         }
-        else if (EffectType.ElectricExplosion == type)
-        {
+        else if (EffectType.ElectricExplosion == type) {
             prefab = electricExplosion;
         }
-        else if (EffectType.IceExplosion == type)
-        {
+        else if (EffectType.IceExplosion == type) {
             prefab = iceExplosion;
-        }
-        if (null == prefab)
-        {
-            return;
         }
         GameObject go = Instantiate(prefab) as GameObject;
         go.transform.position = position;

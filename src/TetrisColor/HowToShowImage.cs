@@ -8,19 +8,11 @@ public class HowToShowImage : MonoBehaviour
 {
     public static HowToShowImage instance;
 
-    void Awake()
-    {
+    void Awake() {
         instance = this;
     }
 
-    public void SetTexture(string textureName)
-    {
-        Texture2D texture = Resources.Load(textureName) as Texture2D;
-        if (null == texture)
-        {
-            Debug.LogWarning("HowToShowImage: no texture " + textureName);
-            return;
-        }
-        renderer.material.mainTexture = texture;
+    public void SetTexture(string textureName) {
+        renderer.material.mainTexture = Resources.Load(textureName) as Texture2D;
     }
 }

@@ -19,8 +19,7 @@ public class LevelTutorialText : MonoBehaviour
                   VERTICALLY           = "vertically",
                   DIAGONALLY_RIGHT     = "diagonally";
 
-    void Awake()
-    {
+    void Awake() {
         instance = this;
     }
 }

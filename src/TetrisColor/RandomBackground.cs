@@ -9,17 +9,11 @@ public class RandomBackground : MonoBehaviour
 
     public Texture2D[] backgrounds;
 
-    void Awake()
-    {
+    void Awake() {
         Instance = this;
     }
 
-    public void SetRandomBackground()
-    {
-        if (null == backgrounds || 0 == backgrounds.Length || null == renderer)
-        {
-            return;
-        }
+    public void SetRandomBackground() {
         renderer.material.mainTexture = backgrounds[Random.Range(0, backgrounds.Length)];
     }
 }

@@ -351,7 +351,11 @@ namespace UnityEngine
         static void DoLoad(Scene s, bool additive)
         {
             if (!additive)
+            {
                 foreach (GameObject g in objects.Where(o => o.transform.parent == null && !o.keepOnLoad && !o.destroyed).ToList()) DestroyNow(g);
+                // The old scene's prefabs are unloaded with it (FindObjectsOfTypeAll no longer sees them).
+                prefabs.Clear();
+            }
             HashSet<GameObject> before = new HashSet<GameObject>(objects);
             Application.loadedLevel = s.index; Application.loadedLevelName = s.name;
             Time.LevelLoaded();

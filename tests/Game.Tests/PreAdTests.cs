@@ -1,0 +1,382 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Scene 0 "PreAd" and the ad services it keeps: pre-ad, optimizer, banner rotation, video ads,
+/// interstitial, quit and social menus, level logs. The stand-in ad server runs in-process and is
+/// reached through HTTP_PROXY, as the game reaches it.
+/// </summary>
+public class PreAdTests : IDisposable
+{
+	readonly AdServer.Server server;
+
+	public PreAdTests()
+	{
+		int port = FreePort();
+		server = AdServer.Server.Start(port);
+		UseProxy(port);
+		OptimizeScreen.async = null;
+		Online();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Environment.SetEnvironmentVariable("HTTP_PROXY", null);
+		Engine.FrameTime = 1f / 60f;
+		OptimizeScreen.async = null;
+		Online();
+	}
+
+	internal static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	internal static void UseProxy(int port) { Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port); }
+
+	/// <summary>Clears an offline spell left by an earlier test (the clock restarts with the engine).</summary>
+	internal static void Online()
+	{
+		typeof(KCNetwork).GetField("KCNetworkTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+	}
+
+	/// <summary>Runs frames until the condition holds (HTTP answers in real time meanwhile).</summary>
+	internal static bool Until(Func<bool> done, int frames = 900)
+	{
+		for (int i = 0; i < frames && !done(); i++) Engine.Frame();
+		return done();
+	}
+
+	/// <summary>A proxy stand-in that answers every request with the same text (an answer the ad server does not give).</summary>
+	static HttpListener Answering(string body, List<string> asked)
+	{
+		int port = FreePort();
+		HttpListener l = new HttpListener();
+		l.Prefixes.Add("http://+:" + port + "/");
+		l.Start();
+		UseProxy(port);
+		Task.Run(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext c = l.GetContext();
+					lock (asked) asked.Add(c.Request.Url.AbsolutePath);
+					byte[] b = Encoding.UTF8.GetBytes(body);
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+			}
+			catch (Exception) { }
+		});
+		return l;
+	}
+
+	static GlobalVariables Globals() { return GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>(); }
+	bool Asked(string what) { lock (server.Requests) return server.Requests.Any(r => r.Contains(what)); }
+
+	/// <summary>Scene 0 with the server's pre-ad, then its lower part: on to the entry page.</summary>
+	static void ToEntryPage()
+	{
+		TestHost.Start(0);
+		Assert.True(Until(() => TestHost.Drew("2 Button")), "pre-ad shown");
+		Engine.Click("2 Button");
+		Assert.True(Until(() => Application.loadedLevel == 1), "entry page loaded");
+	}
+
+	/// <summary>Scene 0 loaded, the pre-ad's premium setting made before its first frame, as the build would have it.</summary>
+	static void StartScene0(bool premium)
+	{
+		Engine.Reset();
+		Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Scenes.RegisterAll();
+		Engine.LoadScene("0");
+		GameObject.Find("PreAd").GetComponent<CallJavaBridge>().premiumApp = premium;
+		Globals().premiumApp = premium;
+	}
+
+	public class VideoCaller : MonoBehaviour
+	{
+		public List<bool> answers = new List<bool>();
+		public void QualatraVideoAdFinished(bool seen) { answers.Add(seen); }
+	}
+
+	static VideoCaller AskVideo()
+	{
+		VideoCaller caller = new GameObject("caller").AddComponent<VideoCaller>();
+		GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAd", caller.gameObject);
+		return caller;
+	}
+
+	// ---- 1. pre-ad ----
+
+	[Fact]
+	public void PreAd_FillsGlobals_ShowsImage_UpperPartOpensRedirectThenEntryPage()
+	{
+		TestHost.Start(0);
+		Assert.True(Until(() => TestHost.Drew("1 Button")));
+		GlobalVariables g = Globals();
+		Assert.Equal("tetriscolor", g.global_app_name);
+		Assert.Equal("pread", g.global_postpread);
+		Assert.Equal(JavaPlugins.GooglePlayServices.AdId, g.global_google_ad_id);
+		foreach (string part in new[] { "gps_adid=", "own_apps=", "app_ver=com.example.tetriscolor", "lang=", "app_vname=1.0", "r_adtype=p" })
+			Assert.Contains(part, g.global_app_query);
+		Assert.True(Asked("/pread/pread.pl"));
+
+		Engine.Click("1 Button");
+		Assert.True(Until(() => Application.loadedLevel == 1));
+		Assert.Contains(Engine.OpenedUrls, u => u.Contains("pread_"));
+	}
+
+	[Fact]
+	public void PreAd_LowerPartGoesOnWithoutUrl()
+	{
+		ToEntryPage();
+		Assert.Empty(Engine.OpenedUrls);
+		Assert.False(Engine.QuitRequested);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void PreAd_NoServerOrPremium_GoesStraightOn(bool premium)
+	{
+		if (!premium) UseProxy(FreePort());
+		StartScene0(premium);
+		Assert.True(Until(() => Application.loadedLevel == 1));
+		Assert.False(Asked("pread.pl"));
+		Assert.Equal(!premium, !KCNetwork.KCOnline());
+	}
+
+	[Fact]
+	public void PreAd_OnWindowsPhone_TheWpScriptFillsGlobals()
+	{
+		TestHost.Start(0, _ => Application.platform = RuntimePlatform.WP8Player);
+		Engine.Wait(1f);
+		GlobalVariables g = Globals();
+		Assert.Equal(new[] { "tetriscolor", "com.example.tetriscolor", "pread" }, new[] { g.global_app_name, g.global_app_build_id, g.global_postpread });
+		Assert.False(GameObject.Find("PreAd").GetComponent<CallJavaBridge>().enabled);
+		Assert.False(Asked("pread.pl"));
+	}
+
+	// ---- 2. optimizer ----
+
+	[Theory]
+	[InlineData(0.045f, 320, 533)]  // over level 1's 0.04 s: 480x800 / 1.5
+	[InlineData(0.1f, 192, 320)]    // over all four levels, the highest wins: / 2.5
+	public void Optimizer_SlowFrames_PickTheLevelDivider_LowerResolutionAndActivateTheScene(float frameTime, int width, int height)
+	{
+		UseProxy(FreePort());   // no pre-ad: straight on through the optimizer
+		TestHost.Start(0);
+		Engine.FrameTime = frameTime; // the smoothed frame time catches up while the optimizer waits
+		bool spinner = false;
+		Assert.True(Until(() => { spinner |= Application.isLoadingLevel && Engine.Drawn.Any(r => r.Kind.Contains("Texture")); return Application.loadedLevel == 1; }));
+		Assert.True(spinner, "loading indicator drawn while the scene loads");
+		GlobalVariables g = Globals();
+		Assert.True(g.optimizeAppSlow);
+		Assert.Equal(new[] { width, height }, new[] { g.newResolutionWidth, g.newResolutionHeight });
+		Assert.Equal(new[] { 480, 800 }, new[] { g.optimizeOriginalWidth, g.optimizeOriginalHeight });
+		Assert.Equal(new[] { width, height }, new[] { Screen.width, Screen.height });
+	}
+
+	// ---- 3. banners ----
+
+	[Fact]
+	public void Banner_ServerListPicksQualatra_ShowsItsImage_ClickOpensRedirect()
+	{
+		server.BannerList = "a=3&b=2";  // InMobi has no adapter: passes on to Qualatra
+		ToEntryPage();
+		Assert.True(Until(() => GameObject.Find("QualatraBanner").GetComponent<QualatraBanner>().CheckAd() == "adOK"));
+		Assert.True(Asked("houseads.pl"));
+		Engine.ClickAt(new Vector2(240, 20));
+		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("banner_"))));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Banner_AdMobReportsItsSdksAnswer_NoFillPassesToTheNext(bool noFill)
+	{
+		server.BannerList = "a=1&b=2";
+		GoogleMobileAds.Api.MobileAds.NoFill = noFill;
+		try
+		{
+			ToEntryPage();
+			QualatraAdMobAndroidIOSAdapter admob = GameObject.Find("AdMobBanner Android IOS").GetComponent<QualatraAdMobAndroidIOSAdapter>();
+			Assert.Equal(noFill, Until(() => Asked("houseads.pl"), 600));
+			if (!noFill) Assert.Equal("adOK", admob.CheckAd());
+		}
+		finally { GoogleMobileAds.Api.MobileAds.NoFill = false; }
+	}
+
+	[Fact]
+	public void Banner_Offline_ShowsHouseAd_ClickOpensStore()
+	{
+		ToEntryPage();
+		KCNetwork.KCOffline();
+		Assert.True(Until(() => GameObject.Find("QualatraHouseAd").GetComponent<QualatraHouseAd>().CheckAd() == "adOK", 60));
+		Engine.ClickAt(new Vector2(240, 20));
+		Engine.Frames(2);
+		Assert.Contains(Engine.OpenedUrls, u => u.Contains("details?id=com.example.app"));
+	}
+
+	// ---- 4. video ads, 5. interstitial ----
+
+	[Fact]
+	public void Video_PlaysListedNetwork_LogsIt_AndTellsTheCallerSeen()
+	{
+		server.VideoList = "qualatra";  // a first entry with ":seconds" is only the cooldown
+		ToEntryPage();
+		VideoCaller caller = AskVideo();
+		Assert.True(Until(() => caller.answers.Count > 0, 1200));
+		Assert.Equal(new[] { true }, caller.answers);
+		Assert.True(Until(() => Asked("ad_network=qualatra")));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Video_OfflineOrPremium_AnswersFalseAtOnce(bool premium)
+	{
+		if (premium) { StartScene0(true); Assert.True(Until(() => Application.loadedLevel == 1)); Engine.Frames(20); }
+		else { ToEntryPage(); KCNetwork.KCOffline(); }
+		VideoCaller caller = AskVideo();
+		Engine.Frame();
+		Assert.Equal(new[] { false }, caller.answers);
+		Assert.False(Asked("videoad_unity_"));
+	}
+
+	[Fact]
+	public void Video_TimedCallWaitsItsGap()
+	{
+		server.VideoList = "vungle";
+		ToEntryPage();
+		VideoCaller caller = new GameObject("caller").AddComponent<VideoCaller>();
+		GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAdTimed", caller.gameObject);
+		Engine.Frame();
+		Assert.Empty(caller.answers);   // under the 200 s least gap since start
+		Engine.Wait(500f);
+		GameObject.Find("QualatraVideoAds").SendMessage("QualatraShowVideoAdTimed", caller.gameObject);
+		Assert.True(Until(() => caller.answers.Count > 0, 1200));
+		Assert.True(Asked("videoad_unity_"));
+	}
+
+	[Fact]
+	public void Interstitial_CachedUnderDataPath_ShownWhenAsked_PageClickRedirects_EscapeCloses()
+	{
+		server.VideoList = "qualatrainterstitial";
+		ToEntryPage();
+		Assert.True(Until(() => Directory.GetFiles(Application.persistentDataPath, "interstitial_*.jpg").Length > 0));
+		VideoCaller caller = AskVideo();
+		Assert.True(Until(() => Engine.Drawn.Any(r => r.Kind == "Box")));
+		Engine.Wait(2f); // the image zooms in before it takes input
+		Engine.ClickAt(new Vector2(100, 300));
+		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("interstitial_"))));
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => caller.answers.Count > 0));
+		Assert.Equal(new[] { true }, caller.answers);
+	}
+
+	[Fact]
+	public void Interstitial_ANameLeavingTheDataFolderIsRefused()
+	{
+		List<string> asked = new List<string>();
+		HttpListener answering = Answering("../escaped§p§http://x.example/escaped.png§l§http://x.example/escaped_landscape.png", asked);
+		try
+		{
+			TestHost.Start(0);
+			Assert.True(Until(() => { lock (asked) return asked.Contains("/android/ad/interstitial/interstitial_unity.pl"); }));
+			Engine.Frames(100);
+			Assert.DoesNotContain("/escaped.png", asked);
+			Assert.Equal(string.Empty, GameObject.Find("qualatraInterstitial").GetComponent<qualatraInterstitial>().isReady);
+			Assert.False(File.Exists(Path.Combine(Engine.DataPath, "..", "escaped.jpg")));
+		}
+		finally { answering.Stop(); }
+	}
+
+	// ---- 6. quit and social menus, level logs ----
+
+	[Fact]
+	public void QuitMenu_EscapeOnEntryPageOpensIt_MoreRedirects_QuitGoesToSceneZero()
+	{
+		ToEntryPage();
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+		Engine.Click("more");
+		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("appquitmenu"))));
+		Assert.False(TestHost.Drew("cancel"));
+
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("quit"), 60));
+		Engine.Click("quit");
+		// Back in scene 0 the globals exist, so the pre-ad shows the post-ad and its lower part quits.
+		Assert.True(Until(() => TestHost.Drew("2 Button")));
+		Assert.Equal("postad", Globals().global_postpread);
+		Assert.True(Asked("postad.pl"));
+		Engine.Click("2 Button");
+		Assert.True(Until(() => Engine.QuitRequested, 10));
+	}
+
+	[Fact]
+	public void QuitMenu_ResumeOverlayAfterPause_AndEscapeOnThePreAdQuits()
+	{
+		ToEntryPage();
+		Engine.Key(KeyCode.Escape);   // the menu object is inactive until first opened
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+		Engine.Click("cancel");
+		Engine.Frames(2);
+		Engine.Pause(true);
+		Engine.Pause(false);
+		Engine.Frames(2);
+		Assert.True(TestHost.Drew(" "), "resume button");
+
+		TestHost.Start(0);
+		Engine.Key(KeyCode.Escape);
+		Engine.Frames(3);
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void AppSpot_ShowsTheServersIcon_ClickOpensRedirect()
+	{
+		ToEntryPage();
+		Assert.True(Until(() => Asked("appspot.pl") && Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.width > 300)));
+		Engine.ClickAt(new Vector2(270, 590));
+		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("appspot_"))));
+	}
+
+	[Fact]
+	public void SocialMenu_MoreRedirects()
+	{
+		ToEntryPage();
+		GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive = true;
+		Engine.Frame();
+		Engine.Click("more");
+		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
+		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
+	}
+
+	[Fact]
+	public void LevelLogs_PostTheResult()
+	{
+		TestHost.Start(0);
+		QualatraLevelLogs.instance.makeLog(3, 2, true);
+		Assert.True(Until(() => Asked("a.pl")));
+		Assert.True(Asked("a=3 g=2 s=y"));
+	}
+}

@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Scene 4 (Sample_Level), issue 9: ExampleScript's trigger, the Level Editor, KCExplode,
+/// CreateObjects, IconBackToMenu and `example`; then ExampleScript's
+/// rules (stars from the elapsed time, best stars kept, next group, last group).
+/// </summary>
+public class SampleLevelTests
+{
+    /// <summary>Scene 4 with groups of the given level counts, on the given group and level.</summary>
+    static void Start(int group, int level, params int[] levelsPerGroup)
+    {
+        TestHost.Start(4, path =>
+        {
+            for (int g = 0; g < levelsPerGroup.Length; g++) PlayerPrefs.SetInt("LevelsCount_Group_" + (g + 1), levelsPerGroup[g]);
+            PlayerPrefs.SetInt("CurrentGroupLevel", group);
+            PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", level);
+        });
+    }
+
+    /// <summary>The ball falls into ExampleScript's trigger, as the host's `trigger Finish Ball`.</summary>
+    static void Finish()
+    {
+        Engine.Trigger(GameObject.Find("Finish"), GameObject.Find("Ball"));
+        Engine.Frame();
+    }
+
+    static bool Drew(string kind, string text) { return Engine.Drawn.Exists(r => r.Kind == kind && r.Text == text); }
+    static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
+
+    /// <summary>Starts at scene 0 (which keeps the globals and the video ads) and moves on to scene 4.</summary>
+    static void StartFromPreAd()
+    {
+        TestHost.Start(0);
+        Engine.LoadScene("4");
+        Engine.Frames(2);
+    }
+
+    // ---- the jobs ----
+
+    [Fact]
+    public void TheTriggerGivesStarsAndUnlocksTheNextLevel()
+    {
+        Start(1, 1, 3, 3);
+        Assert.False(Drew("GUITexture", "Next Level"));
+        Finish();
+        Assert.Equal(3, Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(2, Pref("CurrentLevelInCurrentGroup"));
+        Assert.Equal(2, Pref("LastUnlockedLevel_Group_1"));
+        Assert.True(Drew("GUITexture", "Next Level"));
+        Assert.Null(GameObject.Find("Ball"));
+    }
+
+    [Fact]
+    public void TheLevelEditorBuildsTheCurrentLevelOnly()
+    {
+        Start(1, 1, 3);
+        GameObject root = GameObject.Find("Level :1-1");
+        Assert.Equal(1, root.transform.childCount);
+        Transform piece = root.transform.GetChild(0);
+        Assert.Equal("Sample Piece(Clone)", piece.name);
+        Assert.Equal(new Vector3(0f, 1f, 0f), piece.position);
+
+        Start(1, 2, 3);
+        Assert.Null(GameObject.Find("Sample Piece(Clone)"));
+    }
+
+    [Fact]
+    public void KCExplodeWaitsForTheGlobalsAndSparesASlowDevice()
+    {
+        Start(1, 1);
+        Engine.Frames(2);
+        Assert.NotNull(GameObject.Find("Exploding Cube"));
+
+        StartFromPreAd();
+        Assert.Null(GameObject.Find("Exploding Cube"));
+
+        TestHost.Start(0);
+        GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().optimizeAppSlow = true;
+        Engine.LoadScene("4");
+        Engine.Frames(2);
+        Assert.NotNull(GameObject.Find("Exploding Cube"));
+    }
+
+    [Fact]
+    public void CreateObjectsMakesItsSpheresAndCopiesUnderTheCover()
+    {
+        Start(1, 1);
+        Transform t = GameObject.Find("Create Objects").transform;
+        Assert.Equal(11, t.childCount);
+        Assert.NotNull(t.FindChild("Copied Cube(Clone)"));
+        Assert.Contains(Engine.Drawn, r => r.Kind == "Texture" && r.Rect.width == Screen.width && r.Rect.height == Screen.height);
+    }
+
+    [Fact]
+    public void BackToMenuLoadsTheLevelManager()
+    {
+        Start(1, 1);
+        Engine.Click("Back To Menu");
+        Engine.Frames(2);
+        Assert.Equal(2, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void TheVideoAdButtonGetsItsAnswer()
+    {
+        List<string> log = new List<string>();
+        StartFromPreAd();
+        Engine.Log = log.Add;
+        try
+        {
+            Engine.Click("SHOW VIDEO ADS");
+            // Online, the ad list is fetched first (no ad server here: the request fails in real time).
+            for (int i = 0; i < 3000 && !log.Exists(l => l.StartsWith("I'm Back.")); i++) Engine.Frame();
+        }
+        finally { Engine.Log = System.Console.WriteLine; }
+        Assert.Contains(log, l => l.StartsWith("I'm Back. Video Played?"));
+    }
+
+    // ---- ExampleScript's rules ----
+
+    /// <summary>Whole seconds before the trigger: under 5 give 3 stars, under 10 give 2, else 1.</summary>
+    [Theory]
+    [InlineData(4.9f, 3)]
+    [InlineData(5.1f, 2)]
+    [InlineData(10.1f, 1)]
+    public void StarsComeFromTheElapsedTime(float seconds, int stars)
+    {
+        Start(1, 1, 3);
+        Engine.Wait(seconds - Time.time);
+        Finish();
+        Assert.Equal(stars, Pref("Stars_Group_1_Level_1"));
+    }
+
+    [Fact]
+    public void TheBestStarsAreKept()
+    {
+        Start(1, 1, 3);
+        PlayerPrefs.SetInt("Stars_Group_1_Level_1", 3);
+        Engine.Wait(11f);
+        Finish();
+        Assert.Equal(3, Pref("Stars_Group_1_Level_1"));
+    }
+
+    /// <summary>The last level of a group opens the next group, or shows the congratulations when
+    /// the next group is coming soon.</summary>
+    [Theory]
+    [InlineData(1, 2, 1, true)]
+    [InlineData(2, 2, 3, false)]
+    public void TheLastLevelOfAGroupMovesOn(int group, int newGroup, int newLevel, bool next)
+    {
+        Start(group, 3, 3, 3);
+        Finish();
+        Assert.Equal(newGroup, Pref("CurrentGroupLevel"));
+        Assert.Equal(newLevel, Pref("CurrentLevelInCurrentGroup"));
+        Assert.Equal(4, Pref("LastUnlockedLevel_Group_" + group));
+        Assert.Equal(next, Drew("GUITexture", "Next Level"));
+        Assert.Equal(!next, Drew("GUITexture", "Congratulations"));
+    }
+}
