@@ -32,7 +32,8 @@ namespace JavaPlugins
 	public class GooglePlayServices
 	{
 		public static bool Running, LimitTracking;
-		public static string AdId = "00000000-0000-4000-8000-000000000000";
+		// The device's advertising id: a random one per run of the app.
+		public static string AdId = System.Guid.NewGuid().ToString();
 		public static void run() { Running = true; }
 		public static string getAdId() { return AdId; }
 		public static bool getAdLimitTracking() { return LimitTracking; }

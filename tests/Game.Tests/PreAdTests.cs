@@ -134,7 +134,7 @@ public class PreAdTests : IDisposable
 		Assert.Equal("tetriscolor", g.global_app_name);
 		Assert.Equal("pread", g.global_postpread);
 		Assert.Equal(JavaPlugins.GooglePlayServices.AdId, g.global_google_ad_id);
-		foreach (string part in new[] { "gps_adid=", "own_apps=", "app_ver=com.example.tetriscolor", "lang=", "app_vname=1.0", "r_adtype=p" })
+		foreach (string part in new[] { "gps_adid=", "own_apps=", "app_name=tetriscolor&", "app_ver=com.example.tetriscolor", "lang=", "app_vname=1.0", "r_adtype=p" })
 			Assert.Contains(part, g.global_app_query);
 		Assert.True(Asked("/pread/pread.pl"));
 
@@ -149,6 +149,16 @@ public class PreAdTests : IDisposable
 		ToEntryPage();
 		Assert.Empty(Engine.OpenedUrls);
 		Assert.False(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void ChangeLogo_SwapsTheLogosAfterItsTime()
+	{
+		TestHost.Start(0);
+		Assert.True(Until(() => TestHost.Drew("1 Button")));
+		Assert.True(GameObject.Find("Pre Logo") != null && GameObject.Find("Post Logo") == null);
+		Engine.Wait(2f);
+		Assert.True(GameObject.Find("Pre Logo") == null && GameObject.Find("Post Logo") != null);
 	}
 
 	[Theory]
@@ -170,6 +180,7 @@ public class PreAdTests : IDisposable
 		Engine.Wait(1f);
 		GlobalVariables g = Globals();
 		Assert.Equal(new[] { "tetriscolor", "com.example.tetriscolor", "pread" }, new[] { g.global_app_name, g.global_app_build_id, g.global_postpread });
+		Assert.Contains("app_name=tetriscolor&", g.global_app_query);
 		Assert.False(GameObject.Find("PreAd").GetComponent<CallJavaBridge>().enabled);
 		Assert.False(Asked("pread.pl"));
 	}
