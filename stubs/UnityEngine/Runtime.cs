@@ -318,12 +318,13 @@ namespace UnityEngine
     public enum DeviceType { Unknown, Handheld, Console, Desktop }
     public static class SystemInfo
     {
-        public static string deviceModel { get; set; } = "Generic Handset";
-        public static string deviceName { get; set; } = "handset";
-        public static string deviceUniqueIdentifier { get; set; } = "0123456789abcdef0123456789abcdef";
-        public static string operatingSystem { get; set; } = "Android OS 4.4.2 / API-19";
+        // The device is this machine.
+        public static string deviceModel { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString();
+        public static string deviceName { get; set; } = Environment.MachineName;
+        public static string deviceUniqueIdentifier { get; set; } = System.IO.File.Exists("/etc/machine-id") ? System.IO.File.ReadAllText("/etc/machine-id").Trim() : Guid.NewGuid().ToString("N");
+        public static string operatingSystem { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
         public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
-        public static int systemMemorySize { get { return 1024; } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 

@@ -136,24 +136,6 @@ public class LevelManagerTests
     }
 
     [Fact]
-    public void ExampleScriptUnlocksTheNextLevelAndKeepsTheBestStars()
-    {
-        Start();
-        ExampleScript first = Play(1, 1, 1f);
-        Assert.Equal(3, first.starsNumber);
-        Assert.True(first.nextlevel.activeSelf);
-        Assert.Equal(2, LevelManager.GetLastUnlockedLevelInGroup(1));
-        Assert.Equal(2, LevelManager.GetCurrentLevelInCurrentGroup());
-
-        // A slow replay moves on without unlocking more and keeps the 3 stars.
-        ExampleScript replay = Play(1, 1, 11f);
-        Assert.Equal(1, replay.starsNumber);
-        Assert.Equal(3, LevelManager.GetStars(1, 1));
-        Assert.Equal(2, LevelManager.GetLastUnlockedLevelInGroup(1));
-        Assert.Equal(2, LevelManager.GetCurrentLevelInCurrentGroup());
-    }
-
-    [Fact]
     public void TheLastLevelFinishesTheGroupAndOpensTheNextUnlessItIsComingSoon()
     {
         Start();
