@@ -119,6 +119,44 @@ public class LevelManagerTests
         Assert.Equal(1, Application.loadedLevel);
     }
 
+    [Fact]
+    public void ToolWindowSwitchesTheLayoutAndShowsTheFps()
+    {
+        Start();
+        Engine.Wait(0.6f);
+        Assert.True(TestHost.Drew("FPS: 60"));
+        Engine.Click("Landscape");
+        Engine.Frames(2);
+        Assert.True(GameObject.Find("LEVEL_MANAGER_LANDSCAPE") != null && GameObject.Find("LEVEL_MANAGER_PORTRAIT") == null);
+        Assert.True(TestHost.Drew("Portrait"));
+    }
+
+    [Fact]
+    public void BackKeyGoesFromLevelsToGroupsToTheEntryPageAndTheEntryPageButtonReturns()
+    {
+        PreAdTests.UseProxy(PreAdTests.FreePort());
+        try
+        {
+            TestHost.Start(0);
+            Assert.True(PreAdTests.Until(() => Application.loadedLevel == 1));
+        }
+        finally { Environment.SetEnvironmentVariable("HTTP_PROXY", null); }
+        Engine.LoadScene("Level_Manager");
+        Engine.Frames(2);
+        Tap("Group 1");
+        Engine.Key(KeyCode.Escape);
+        Engine.Wait(1f);
+        Assert.Equal(LevelManager.Mode.GroupShow, LevelManager.instance.mode);
+        Engine.Key(KeyCode.Escape);
+        Engine.Wait(1f);
+        Assert.Equal("Entry_Page", Application.loadedLevelName);
+
+        Engine.LoadScene("Level_Manager");
+        Engine.Frames(2);
+        Tap("Entry Page Button");
+        Assert.Equal("Entry_Page", Application.loadedLevelName);
+    }
+
     // ---- the rules they rest on ----
 
     [Fact]
