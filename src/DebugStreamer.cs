@@ -9,15 +9,13 @@ public class DebugStreamer : MonoBehaviour
 {
 	public static List<string> messages = new List<string>();
 
-	public int linesShown = 10;      //!< how many of the newest lines are drawn
-	public float lineHeight = 20f;
-
 	void OnGUI()
 	{
-		int first = Mathf.Max(0, messages.Count - linesShown);
+		// The ten newest lines, 20 pixels apart.
+		int first = Mathf.Max(0, messages.Count - 10);
 		for (int i = first; i < messages.Count; i++)
 		{
-			GUI.Label(new Rect(5f, 5f + (i - first) * lineHeight, Screen.width - 10f, lineHeight), messages[i]);
+			GUI.Label(new Rect(5f, 5f + (i - first) * 20f, Screen.width - 10f, 20f), messages[i]);
 		}
 	}
 }

@@ -13,21 +13,14 @@ public static partial class Scenes
 	{
 		GameObject root = new GameObject("LevelCompleted");
 		LevelCompleted lc = root.AddComponent<LevelCompleted>();
-		lc.starTexture = new Texture2D(64, 64);
-		lc.starTexture.name = "Star";
-		lc.emptyStarTexture = new Texture2D(64, 64);
-		lc.emptyStarTexture.name = "Star Empty";
+		lc.starTexture = Art("Star", 64, 64);
+		lc.emptyStarTexture = Art("Star Empty", 64, 64);
 
-		GameObject camGo = new GameObject("LevelCompleted Camera");
-		camGo.transform.SetParent(root.transform, false);
-		camGo.transform.position = new Vector3(0f, 0f, -10f);
-		Camera cam = camGo.AddComponent<Camera>();
-		cam.orthographic = true;
-		cam.orthographicSize = 5f;
-		cam.depth = 10;
-		lc.cam = cam;
+		lc.cam = SceneCamera("LevelCompleted Camera");
+		lc.cam.transform.SetParent(root.transform, false);
+		lc.cam.depth = 10;
 
-		LcButton("Next Button", root.transform, 1.8f).isNext = true;
+		LcButton("Next Button", root.transform, 1.8f);
 		NavigationButtons reload = LcButton("Reload Button", root.transform, 0f);
 		reload.isNext = false;
 		reload.isReload = true;
@@ -42,11 +35,7 @@ public static partial class Scenes
 	/// <summary>A NavigationButtons quad, 1.4 x 0.9 world units at (x, -2.5), hidden until its Update fades it in.</summary>
 	static NavigationButtons LcButton(string name, Transform parent, float x)
 	{
-		GameObject go = GameObject.CreatePrimitive(PrimitiveType.Quad);
-		go.name = name;
-		go.transform.SetParent(parent, false);
-		go.transform.position = new Vector3(x, -2.5f, 0f);
-		go.transform.localScale = new Vector3(1.4f, 0.9f, 1f);
+		GameObject go = Quad(name, parent, x, -2.5f, 1.4f, 0.9f);
 		go.renderer.enabled = false;
 		NavigationButtons nb = go.AddComponent<NavigationButtons>();
 		// The build list names the puzzle scene "Game".

@@ -51,7 +51,7 @@ public static class Program
             case "swipe":
                 Engine.Swipe(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); Engine.Frames(7); break;
             case "click":
-                int n = 1;
+                int n;
                 string label = rest;
                 if (a.Length > 2 && int.TryParse(a[a.Length - 1], out n)) label = rest.Substring(0, rest.LastIndexOf(' '));
                 else n = 1;

@@ -13,7 +13,7 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    static partial void BuildPreAd()
+    static void BuildPreAd()
     {
         MainCamera();
 
@@ -96,16 +96,7 @@ public static partial class Scenes
             menu.SetActive(false);
             Object.DontDestroyOnLoad(menu);
         }
-        if (!PreAdKept("Social Networks Menu"))
-        {
-            GameObject social = new GameObject("Social Networks Menu");
-            socialNetworks sn = social.AddComponent<socialNetworks>();
-            sn.imageBackground = new Texture2D(512, 256);
-            sn.Middle = true;
-            sn.imageSizePortrait = 0.9f;
-            sn.imageSizeLandscape = 0.9f;
-            Object.DontDestroyOnLoad(social);
-        }
+        if (!PreAdKept("Social Networks Menu")) Object.DontDestroyOnLoad(SocialMenu());
         if (!PreAdKept("Qualatra Level Logs")) new GameObject("Qualatra Level Logs").AddComponent<QualatraLevelLogs>();
         if (!PreAdKept("InMobi Test")) new GameObject("InMobi Test").AddComponent<JustTestInMobi>();
 

@@ -10,7 +10,7 @@ using GalneNex;
 /// </summary>
 public static partial class Scenes
 {
-    static partial void BuildEntryPage()
+    static void BuildEntryPage()
     {
         MainCamera();
 
@@ -31,7 +31,6 @@ public static partial class Scenes
         TouchController tc = touch.AddComponent<TouchController>();
         GameObject more = new GameObject("TOUCH_BUTTON_URL");
         more.transform.position = new Vector3(Screen.width > Screen.height ? 7f : 2.3f, -4.3f, 0f);
-        more.transform.localScale = new Vector3(1f, 1f, 1f);
         more.AddComponent<TouchButtonUrl>();
         tc.buttons = new Transform[] { more.transform };
 
@@ -43,16 +42,7 @@ public static partial class Scenes
         fl.iconSize = 80f;
         fl.myGuiStyle = new GUIStyle();
 
-        // Scene 0 keeps its own social networks menu across scenes; build one only when none came along.
-        if (GameObject.Find("Social Networks Menu") == null)
-        {
-            GameObject social = new GameObject("Social Networks Menu");
-            socialNetworks sn = social.AddComponent<socialNetworks>();
-            sn.imageBackground = new Texture2D(512, 256);
-            sn.Middle = true;
-            sn.imageSizePortrait = 0.9f;
-            sn.imageSizeLandscape = 0.9f;
-        }
+        if (GameObject.Find("Social Networks Menu") == null) SocialMenu();
 
         // Shows only when the globals of scene 0 exist (Android, not premium).
         GameObject spot = new GameObject("AppSpot Android");
@@ -71,8 +61,7 @@ public static partial class Scenes
         GameObject root = new GameObject(name);
         root.AddComponent<EntryPage>();
 
-        GameObject text = MakeTextTool();
-        text.transform.parent = root.transform;
+        MakeTextTool().transform.parent = root.transform;
 
         // Landscape: the page buttons in a row; portrait: in a column.
         float w = landscape ? 3.5f : 3f;
@@ -102,17 +91,12 @@ public static partial class Scenes
 
     static Transform PageButton(GameObject root, string name, Vector3 pos, float width)
     {
-        GameObject b = new GameObject(name);
-        b.transform.parent = root.transform;
-        b.transform.position = pos;
-        b.transform.localScale = new Vector3(width, 0.9f, 1f);
-        return b.transform;
+        return Place(new GameObject(name), root.transform, pos.x, pos.y, width, 0.9f).transform;
     }
 
     static Transform CheckBox(GameObject root, string name, string label, Vector3 pos)
     {
         Transform b = PageButton(root, name, pos, 0.9f);
-        b.localScale = new Vector3(0.9f, 0.9f, 1f);
         GameObject mark = new GameObject(name + "_CHECK");
         mark.transform.parent = b;
         mark.transform.position = pos;

@@ -9,7 +9,7 @@ public static partial class Scenes
 	/// Level_Manager (2): camera, LEVEL_MANAGER_TOOL switching between the portrait and landscape
 	/// layouts, and the TestGUI jump buttons.
 	/// </summary>
-	static partial void BuildLevelManager()
+	static void BuildLevelManager()
 	{
 		MainCamera();
 
@@ -43,24 +43,21 @@ public static partial class Scenes
 		int[,] groups = { { 1, 23, 0 }, { 2, 12, 0 }, { 3, 5, 0 }, { 4, 5, 1 } };
 		for(int p = 0; p < 2; p++)
 		{
-			GameObject page = new GameObject("Group Page " + (p + 1));
-			page.transform.SetParent(r, false);
-			page.transform.position = new Vector3(p * pageW, 0, 0);
-			page.transform.localScale = new Vector3(pageW, 1, 1);
+			GameObject page = Place(new GameObject("Group Page " + (p + 1)), r, p * pageW, 0, pageW, 1);
 			lm.groupPages.Add(page.AddComponent<GroupPage>());
 			for(int k = 0; k < 3; k++)
 			{
 				int i = p * 3 + k;
 				if(i >= groups.GetLength(0)) break;
 				float x = p * pageW + (landscape ? (k - 1) * 4.5f : 0f), y = landscape ? 1f : 2.5f - 2f * k;
-				GameObject g = LmQuad("Group " + groups[i, 0], page.transform, x, y, 3f, 1.5f);
+				GameObject g = Quad("Group " + groups[i, 0], page.transform, x, y, 3f, 1.5f);
 				Group grp = g.AddComponent<Group>();
 				grp.groupNumber = groups[i, 0];
 				grp.levelsCount = groups[i, 1];
 				grp.isComingSoon = groups[i, 2] == 1;
 				g.AddComponent<GroupArt>();
-				LmQuad("Lock", g.transform, x + 1.2f, y, 0.5f, 0.5f);
-				LmQuad("OK", g.transform, x + 1.2f, y, 0.5f, 0.5f).renderer.enabled = false;
+				Quad("Lock", g.transform, x + 1.2f, y, 0.5f, 0.5f);
+				Quad("OK", g.transform, x + 1.2f, y, 0.5f, 0.5f).renderer.enabled = false;
 			}
 		}
 
@@ -73,33 +70,18 @@ public static partial class Scenes
 		{
 			float x = landscape ? -6f + 3f * (i % 5) : (i % 2 == 0 ? -1.3f : 1.3f);
 			float y = landscape ? (i < 5 ? 1.5f : -1f) : 3f - 1.4f * (i / 2);
-			LmQuad("Level Button " + (i + 1), levels.transform, x, y, landscape ? 2.4f : 2.2f, 1.1f);
+			Quad("Level Button " + (i + 1), levels.transform, x, y, landscape ? 2.4f : 2.2f, 1.1f);
 		}
 
-		LmQuad("Previous", r, -edgeX, lowY, 1.2f, 0.8f).AddComponent<PrevNextButton>().isNext = false;
-		LmQuad("Next", r, edgeX, lowY, 1.2f, 0.8f).AddComponent<PrevNextButton>().isNext = true;
-		LmQuad("Back To Groups", r, 0, lowY, 1.4f, 0.8f).AddComponent<BackToGroups>();
-		GameObject banner = new GameObject("Banner");
-		banner.transform.SetParent(r, false);
-		banner.transform.position = new Vector3(0, 4.4f, 0);
-		banner.AddComponent<BannerLevelManager>().text = "Groups";
-		LmQuad("Entry Page Button", r, -edgeX, 4.4f, 1.2f, 0.8f).AddComponent<ButtonEntryPage>();
+		Quad("Previous", r, -edgeX, lowY, 1.2f, 0.8f).AddComponent<PrevNextButton>().isNext = false;
+		Quad("Next", r, edgeX, lowY, 1.2f, 0.8f).AddComponent<PrevNextButton>().isNext = true;
+		Quad("Back To Groups", r, 0, lowY, 1.4f, 0.8f).AddComponent<BackToGroups>();
+		Place(new GameObject("Banner"), r, 0, 4.4f, 1, 1).AddComponent<BannerLevelManager>().text = "Groups";
+		Quad("Entry Page Button", r, -edgeX, 4.4f, 1.2f, 0.8f).AddComponent<ButtonEntryPage>();
 		MakeTextTool().transform.SetParent(r, false);
 
 		Engine.MakePrefab(root);
 		return root;
-	}
-
-	/// <summary>A quad under parent at world (x, y) with world size w x h.</summary>
-	static GameObject LmQuad(string name, Transform parent, float x, float y, float w, float h)
-	{
-		GameObject go = GameObject.CreatePrimitive(PrimitiveType.Quad);
-		go.name = name;
-		go.transform.SetParent(parent, false);
-		go.transform.position = new Vector3(x, y, 0);
-		Vector3 ps = parent.lossyScale;
-		go.transform.localScale = new Vector3(w / ps.x, h / ps.y, 1);
-		return go;
 	}
 }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using UnityEngine;
-using CylaLia;
 using QualatraGameTutorial;
 using TetrisColor;
 
@@ -16,26 +15,18 @@ using TetrisColor;
 /// </summary>
 public static partial class Scenes
 {
-    static partial void BuildGame()
+    static void BuildGame()
     {
         MainCamera();
 
         // Hidden by the tutorial while its picture covers the grid.
-        GameObject gridCamera = new GameObject("Grid Cells Camera");
-        Camera gc = gridCamera.AddComponent<Camera>();
-        gc.orthographic = true;
-        gc.orthographicSize = 5f;
-        gc.depth = 1;
-        gridCamera.transform.position = new Vector3(0f, 0f, -10f);
+        Camera gridCamera = SceneCamera("Grid Cells Camera");
+        gridCamera.depth = 1;
 
-        GameObject background = GameQuad("Background", null, 0f, 0f, 6f, 10f);
+        GameObject background = Quad("Background", null, 0f, 0f, 6f, 10f);
         RandomBackground rb = background.AddComponent<RandomBackground>();
         rb.backgrounds = new Texture2D[3];
-        for (int i = 0; i < rb.backgrounds.Length; i++)
-        {
-            rb.backgrounds[i] = new Texture2D(256, 512);
-            rb.backgrounds[i].name = "Background " + (i + 1);
-        }
+        for (int i = 0; i < rb.backgrounds.Length; i++) rb.backgrounds[i] = Art("Background " + (i + 1), 256, 512);
 
         // Before the grid: Grid's Awake reads ControlButtons.instance.
         GameObject controls = new GameObject("Control Buttons");
@@ -51,15 +42,11 @@ public static partial class Scenes
 
         new GameObject("Level Tutorial Text").AddComponent<LevelTutorialText>();
 
-        GameObject howTo = GameQuad("How To Show Image", null, 0f, 0f, 5f, 8f);
+        GameObject howTo = Quad("How To Show Image", null, 0f, 0f, 5f, 8f);
         howTo.AddComponent<HowToShowImage>();
         howTo.renderer.enabled = false;
         foreach (string picture in new[] { "Brick_1", "Brick_2", "Brick_3", "TNT", "TNT-Timer", "Electric", "Ice", "RandomColor" })
-        {
-            Texture2D t = new Texture2D(256, 512);
-            t.name = picture;
-            Resources.Register(picture, t);
-        }
+            Resources.Register(picture, Art(picture, 256, 512));
 
         GameObject effects = new GameObject("Effects Manager");
         EffectsManager em = effects.AddComponent<EffectsManager>();
@@ -70,7 +57,7 @@ public static partial class Scenes
 
         MakeTextTool();
 
-        GameObject hand = GameQuad("Hand", null, 0f, 0f, 0.6f, 0.6f);
+        GameObject hand = Quad("Hand", null, 0f, 0f, 0.6f, 0.6f);
         Hand h = hand.AddComponent<Hand>();
 
         GameObject gridGo = new GameObject("Grid");
@@ -87,7 +74,7 @@ public static partial class Scenes
         {
             grid.nextCellItemPoints[i] = GamePoint("Next Point " + i, gridGo.transform, 1.75f + 0.4f * i, 3.3f, 0.35f);
         }
-        grid.cameraGridCells = gridCamera;
+        grid.cameraGridCells = gridCamera.gameObject;
         grid.handTutor = h;
         grid.laserPrefab = LaserPrefab();
         grid.levelCompletedPrefab = LevelCompletedPrefab();
@@ -112,7 +99,7 @@ public static partial class Scenes
     /// The board for `show`: one row of type numbers per grid row ("." = empty, "*" marks the
     /// falling piece), after a line with the level, state, score and the next preview.
     /// </summary>
-    static partial void PrintBoard()
+    public static void ShowBoard()
     {
         Grid g = Grid.instance;
         if (g == null || g.cells == null || g.cellItems == null) return;
@@ -132,32 +119,17 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>A quad at world (x, y) with world size w x h.</summary>
-    static GameObject GameQuad(string name, Transform parent, float x, float y, float w, float h)
-    {
-        GameObject go = GameObject.CreatePrimitive(PrimitiveType.Quad);
-        go.name = name;
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.transform.position = new Vector3(x, y, 0f);
-        go.transform.localScale = new Vector3(w, h, 1f);
-        return go;
-    }
-
     /// <summary>A control button: a quad with the highlight animation the tutorial plays.</summary>
     static GameObject GameButton(string name, float x, float y, float w, float h)
     {
-        GameObject go = GameQuad(name, null, x, y, w, h);
+        GameObject go = Quad(name, null, x, y, w, h);
         go.AddComponent<Animation>();
         return go;
     }
 
     static Transform GamePoint(string name, Transform parent, float x, float y, float scale)
     {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.position = new Vector3(x, y, 0f);
-        go.transform.localScale = new Vector3(scale, scale, 1f);
-        return go.transform;
+        return Place(new GameObject(name), parent, x, y, scale, scale).transform;
     }
 
     /// <summary>One cell item prefab: the type's blank quad with its (silent) clip; TNT timers start at 5 s.</summary>

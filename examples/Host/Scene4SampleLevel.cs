@@ -5,7 +5,7 @@ using DraraDor;
 public static partial class Scenes
 {
 	/// <summary>Resources path of the sample level's piece (LevelEditor loads it by this path).</summary>
-	public const string SamplePiecePath = "Levels/Sample Piece";
+	const string SamplePiecePath = "Levels/Sample Piece";
 
 	/// <summary>
 	/// Sample_Level (4), the level manager's sample level: "Finish" (a trigger with ExampleScript,
@@ -16,7 +16,7 @@ public static partial class Scenes
 	/// the level manager, 2); "example" (the two video-ad buttons); "TestValues" with the
 	/// level-completed prefab. Camera: orthographic, size 5 at the origin.
 	/// </summary>
-	static partial void BuildSampleLevel()
+	static void BuildSampleLevel()
 	{
 		MainCamera();
 
@@ -31,7 +31,7 @@ public static partial class Scenes
 		GameObject next = new GameObject("Next Level");
 		next.transform.position = new Vector3(0.5f, 0.5f, 0f);
 		GUITexture nextTex = next.AddComponent<GUITexture>();
-		nextTex.texture = SampleTexture("Next Level", 256, 96);
+		nextTex.texture = Art("Next Level", 256, 96);
 		nextTex.pixelInset = new Rect(-128, -48, 256, 96);
 		next.SetActive(false);
 		es.nextlevel = next;
@@ -82,31 +82,22 @@ public static partial class Scenes
 
 		IconBackToMenu back = new GameObject("Back To Menu").AddComponent<IconBackToMenu>();
 		back.guiSkin = new GUISkin();
-		back.backtomenuTexture = SampleTexture("Back To Menu", 1014, 122);
+		back.backtomenuTexture = Art("Back To Menu", 1014, 122);
 		back.HomeLevelNumber = 2;
 
 		new GameObject("example").AddComponent<example>();
 
 		TestValues tv = new GameObject("TestValues").AddComponent<TestValues>();
 		tv.levelCompletedPrefab = LevelCompletedPrefab();
-		tv.backgroundTex2D = SampleTexture("Level Completed Background", 480, 800);
-	}
-
-	/// <summary>A blank texture standing in for the art, named for what it shows.</summary>
-	static Texture2D SampleTexture(string name, int w, int h)
-	{
-		Texture2D t = new Texture2D(w, h);
-		t.name = name;
-		return t;
+		tv.backgroundTex2D = Art("Level Completed Background", 480, 800);
 	}
 
 	/// <summary>A disabled full-screen GUITexture on its own object.</summary>
 	static GUITexture SampleGuiTexture(string name)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(0f, 0f, 0f);
 		GUITexture gt = go.AddComponent<GUITexture>();
-		gt.texture = SampleTexture(name, 480, 800);
+		gt.texture = Art(name, 480, 800);
 		gt.pixelInset = new Rect(0, 0, Screen.width, Screen.height);
 		gt.enabled = false;
 		return gt;

@@ -22,7 +22,7 @@ namespace CylaLia
 		public List<int> fontSizes = new List<int>();
 		public List<Color> colors = new List<Color>();
 
-		private GUIStyle style;
+		private GUIStyle style = new GUIStyle();
 
 		void Awake()
 		{
@@ -31,7 +31,6 @@ namespace CylaLia
 
 		public static void Clear()
 		{
-			if(null == instance) return;
 			instance.labels.Clear();
 			instance.positions.Clear();
 			instance.alignments.Clear();
@@ -41,14 +40,9 @@ namespace CylaLia
 
 		void OnGUI()
 		{
-			Camera cam = Camera.main;
-			if(null == style) style = new GUIStyle();
-			// Lists filled out of step are drawn only up to the shortest one.
-			int count = Mathf.Min(Mathf.Min(labels.Count, positions.Count), Mathf.Min(alignments.Count, Mathf.Min(fontSizes.Count, colors.Count)));
-			for(int i = 0; i < count; i++)
+			for(int i = 0; i < labels.Count; i++)
 			{
-				Vector3 p = positions[i];
-				if(null != cam) p = cam.WorldToScreenPoint(new Vector3(p.x, p.y, 0));
+				Vector3 p = Camera.main.WorldToScreenPoint(positions[i]);
 				style.fontSize = fontSizes[i];
 				style.alignment = alignments[i];
 				style.normal.textColor = colors[i];
@@ -59,15 +53,14 @@ namespace CylaLia
 
 		/// <summary>
 		/// A rect anchored at the GUI point by the alignment: MiddleRight ends at the point,
-		/// UpperLeft starts there, MiddleCenter is centred on it.
+		/// UpperLeft starts there, MiddleCenter is centred on it (TextAnchor runs Upper/Middle/Lower
+		/// by Left/Center/Right).
 		/// </summary>
 		static Rect LabelRect(Vector2 at, TextAnchor anchor, int size)
 		{
 			float w = Screen.width, h = size * 2.5f;
-			string a = anchor.ToString();
-			float x = a.EndsWith("Left") ? at.x : a.EndsWith("Right") ? at.x - w : at.x - w * 0.5f;
-			float y = a.StartsWith("Upper") ? at.y : a.StartsWith("Lower") ? at.y - h : at.y - h * 0.5f;
-			return new Rect(x, y, w, h);
+			int a = (int)anchor;
+			return new Rect(at.x - w * 0.5f * (a % 3), at.y - h * 0.5f * (a / 3), w, h);
 		}
 	}
 }

@@ -123,16 +123,12 @@ namespace DraraDor
 
 			for (int i = 0; i < 3; i++)
 			{
-				Texture2D tex = i < stars ? starTexture : emptyStarTexture;
-				if (null != tex)
-				{
-					GUI.DrawTexture(new Rect(w * (0.2f + 0.2f * i), h * 0.2f, w * 0.2f, w * 0.2f), tex, ScaleMode.ScaleToFit);
-				}
+				GUI.DrawTexture(new Rect(w * (0.2f + 0.2f * i), h * 0.2f, w * 0.2f, w * 0.2f), i < stars ? starTexture : emptyStarTexture, ScaleMode.ScaleToFit);
 			}
 			GUI.Label(new Rect(0, h * 0.2f + w * 0.2f, w, h * 0.06f), "Stars: " + stars + "/3");
 
 			// The score counts up from 0 over secondsCountPoints.
-			float t = Mathf.Clamp01((Time.time - _startTime) / Mathf.Max(secondsCountPoints, 0.0001f));
+			float t = Mathf.Clamp01((Time.time - _startTime) / secondsCountPoints);
 			GUI.Label(new Rect(0, h * 0.45f, w, h * 0.06f), "Score: " + Mathf.RoundToInt(score * t));
 			if (hasNewRecord)
 			{

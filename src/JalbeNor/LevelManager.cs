@@ -173,7 +173,7 @@ namespace JalbeNor
 				}
 				groupPages[i].gameObject.SetActive(show);
 			}
-			if(null != levelPage) levelPage.SetActive(!show);
+			levelPage.SetActive(!show);
 		}
 
 		/// <summary>Levels of a group from its Group object in the pages, else from the prefs.</summary>
@@ -192,7 +192,7 @@ namespace JalbeNor
 
 		int ButtonCount()
 		{
-			return null == levelPage ? 0 : Mathf.Min(levelPage.transform.childCount, levelsPerPage);
+			return Mathf.Min(levelPage.transform.childCount, levelsPerPage);
 		}
 
 		int LevelOfButton(int i)
@@ -212,8 +212,7 @@ namespace JalbeNor
 
 			for(int i = 0; i < ButtonCount(); i++)
 			{
-				Renderer r = levelPage.transform.GetChild(i).renderer;
-				if(null != r) r.enabled = LevelOfButton(i) <= levelsCount;
+				levelPage.transform.GetChild(i).renderer.enabled = LevelOfButton(i) <= levelsCount;
 			}
 
 			// A level starts on release (touch end or mouse up) over an unlocked level's button.
@@ -250,9 +249,8 @@ namespace JalbeNor
 
 		void LateUpdate()
 		{
-			if(null != BannerLevelManager.instance)
-				BannerLevelManager.instance.text = mode == Mode.GroupShow ? "Groups" : "Group " + GetCurrentGroup();
-			if(null == TextTool.instance || mode != Mode.ShowLevels) return;
+			BannerLevelManager.instance.text = mode == Mode.GroupShow ? "Groups" : "Group " + GetCurrentGroup();
+			if(mode != Mode.ShowLevels) return;
 
 			int g = GetCurrentGroup();
 			for(int i = 0; i < ButtonCount(); i++)

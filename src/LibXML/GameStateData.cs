@@ -30,31 +30,13 @@ namespace LibXML
         }
 
         public void LoadData() {
-            string saved = Path.Combine(Application.persistentDataPath, FILE_NAME);
-            if (File.Exists(saved) && Read(saved)) {
-                return;
+            string path = Path.Combine(Application.persistentDataPath, FILE_NAME);
+            if (!File.Exists(path)) {
+                path = Path.Combine(AppContext.BaseDirectory, "LibXML", FILE_NAME);
             }
-            string shipped = Path.Combine(AppContext.BaseDirectory, "LibXML", FILE_NAME);
-            if (!File.Exists(shipped) || !Read(shipped)) {
-                Debug.LogError("GameStateData: cannot read the level file " + shipped);
-            }
-        }
-
-        private bool Read(string path) {
             _levels.Clear();
-            try {
-                foreach (XElement e in XDocument.Load(path).Root.Elements("Level")) {
-                    int number;
-                    if (int.TryParse((string) e.Attribute("number"), out number)) {
-                        _levels[number] = e.Value.Trim();
-                    }
-                }
-                return true;
-            }
-            catch (Exception ex) {
-                Debug.LogError("GameStateData: " + path + ": " + ex.Message);
-                _levels.Clear();
-                return false;
+            foreach (XElement e in XDocument.Load(path).Root.Elements("Level")) {
+                _levels[(int) e.Attribute("number")] = e.Value.Trim();
             }
         }
 
@@ -74,7 +56,7 @@ namespace LibXML
                 _levels.Remove(level);
                 return;
             }
-            _levels[level] = null == data ? string.Empty : data;
+            _levels[level] = data;
         }
 
         public void SaveData() {

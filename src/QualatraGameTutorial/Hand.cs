@@ -16,7 +16,7 @@ namespace QualatraGameTutorial
         private bool _moving;
 
         void Awake() {
-            Show(false);
+            renderer.enabled = false;
         }
 
         public void SetHand(Vector3 from, Vector3 to) {
@@ -25,7 +25,7 @@ namespace QualatraGameTutorial
             _elapsed = 0f;
             _moving = true;
             transform.position = new Vector3(from.x, from.y, transform.position.z);
-            Show(true);
+            renderer.enabled = true;
             Send("OnDownHandMessage");
         }
 
@@ -34,7 +34,7 @@ namespace QualatraGameTutorial
                 return;
             }
             _elapsed += Time.deltaTime;
-            float t = seconds > 0f ? Mathf.Clamp01(_elapsed / seconds) : 1f;
+            float t = Mathf.Clamp01(_elapsed / seconds);
             Vector3 p = Vector3.Lerp(_from, _to, t);
             transform.position = new Vector3(p.x, p.y, transform.position.z);
             if (t < 1f) {
@@ -42,20 +42,12 @@ namespace QualatraGameTutorial
                 return;
             }
             _moving = false;
-            Show(false);
+            renderer.enabled = false;
             Send("OnUpHandMessage");
         }
 
-        private void Show(bool visible) {
-            if (null != renderer) {
-                renderer.enabled = visible;
-            }
-        }
-
         private void Send(string message) {
-            if (null != TetrisColor.Grid.instance) {
-                TetrisColor.Grid.instance.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
-            }
+            TetrisColor.Grid.instance.gameObject.SendMessage(message);
         }
     }
 }

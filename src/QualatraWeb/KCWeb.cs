@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 
@@ -49,7 +48,7 @@ namespace QualatraWeb
 		/// <summary>Removes the helper and its object.</summary>
 		public void destroyInstance()
 		{
-			if (this != null && gameObject != null) Destroy(gameObject);
+			Destroy(gameObject);
 		}
 
 		void Begin(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool keep, bool image)
@@ -66,7 +65,7 @@ namespace QualatraWeb
 
 		IEnumerator Retrieve(string url, WWWForm form, float noAnswerSeconds, float timeoutSeconds, bool image)
 		{
-			WWW www = form != null ? new WWW(url, form) : new WWW(url);
+			WWW www = new WWW(url, form);
 			StartCoroutine(Watch(www, url, noAnswerSeconds, timeoutSeconds));
 			yield return www;
 			if (status) yield break;   // the watch gave up on it first
@@ -102,7 +101,7 @@ namespace QualatraWeb
 			while (!www.isDone && !status)
 			{
 				double elapsed = clock.Elapsed.TotalSeconds;
-				if (elapsed >= timeoutSeconds || (elapsed >= noAnswerSeconds && !Answered(www)))
+				if (elapsed >= timeoutSeconds || (elapsed >= noAnswerSeconds && www.responseHeaders.Count == 0))
 				{
 					Fail("time-out after " + (elapsed >= timeoutSeconds ? timeoutSeconds : noAnswerSeconds) + " s: " + url);
 					www.Dispose();
@@ -119,38 +118,18 @@ namespace QualatraWeb
 			status = true;
 		}
 
-		static bool Answered(WWW www)
-		{
-			Dictionary<string, string> headers = www.responseHeaders;
-			return headers != null && headers.Count > 0;
-		}
-
 		/// <summary>The name in Content-Disposition, else the URL's last segment, without extension.</summary>
 		static string FileNameOf(WWW www, string url)
 		{
-			string name = null;
-			Dictionary<string, string> headers = www.responseHeaders;
-			if (headers != null)
+			// The engine gives the header names in upper case.
+			string name = null, disposition;
+			if (www.responseHeaders.TryGetValue("CONTENT-DISPOSITION", out disposition) && disposition.Contains("filename="))
 			{
-				foreach (KeyValuePair<string, string> h in headers)
-				{
-					if (h.Key.ToLowerInvariant() != "content-disposition") continue;
-					int at = h.Value.IndexOf("filename=");
-					if (at >= 0)
-					{
-						name = h.Value.Substring(at + 9).Trim();
-						int semi = name.IndexOf(';');
-						if (semi >= 0) name = name.Substring(0, semi);
-						name = name.Trim().Trim('"');
-					}
-				}
+				name = disposition.Substring(disposition.IndexOf("filename=") + 9).Split(';')[0].Trim().Trim('"');
 			}
 			if (string.IsNullOrEmpty(name))
 			{
-				name = url;
-				int q = name.IndexOfAny(new char[] { '?', '#' });
-				if (q >= 0) name = name.Substring(0, q);
-				name = name.TrimEnd('/');
+				name = url.Split('?')[0];
 				name = name.Substring(name.LastIndexOf('/') + 1);
 			}
 			int dot = name.LastIndexOf('.');

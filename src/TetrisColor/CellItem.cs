@@ -53,7 +53,7 @@ namespace TetrisColor
 
         void Update() {
             Grid grid = Grid.instance;
-            if (gridIndex < 0 || gridIndex >= grid.cells.Count) {
+            if (gridIndex < 0) {
                 isOnTargetGridCell = false;
                 _movingTo = -1;
                 return;

@@ -47,23 +47,19 @@ namespace TetrisColor
             if (s.Count != Grid.CELL_ITEMS_PER_OBJ) {
                 return;
             }
-            int mid = s[1].gridIndex, r = mid / g.cols, c = mid % g.cols, first, last;
-            if (s[0].gridIndex == mid - 1 && s[2].gridIndex == mid + 1 && s[0].gridIndex / g.cols == r && s[2].gridIndex / g.cols == r) {
-                if (r < 1 || r + 1 >= g.rows) {
-                    return;
-                }
+            // IsFreeCellIndexGrid refuses cells above or below the grid; a column stays clear of
+            // the side walls.
+            int mid = s[1].gridIndex, c = mid % g.cols, first, last;
+            if (s[2].gridIndex - s[0].gridIndex == 2) {
                 first = mid - g.cols;
                 last = mid + g.cols;
             }
-            else if (s[0].gridIndex == mid - g.cols && s[2].gridIndex == mid + g.cols) {
+            else {
                 if (c < 1 || c + 1 >= g.cols) {
                     return;
                 }
                 first = mid + 1;
                 last = mid - 1;
-            }
-            else {
-                return;
             }
             if (!g.IsFreeCellIndexGrid(first) || !g.IsFreeCellIndexGrid(last)) {
                 return;
@@ -127,8 +123,9 @@ namespace TetrisColor
             List<CellItem> piece = Piece();
             for (int n = 0; n < times; n++) {
                 foreach (CellItem ci in piece) {
-                    int r = ci.gridIndex / g.cols + dRow, c = ci.gridIndex % g.cols + dCol;
-                    if (r < 0 || r >= g.rows || c < 0 || c >= g.cols || !g.IsFreeCellIndexGrid(r * g.cols + c)) {
+                    // IsFreeCellIndexGrid refuses rows past the floor; columns must stay in the row.
+                    int c = ci.gridIndex % g.cols + dCol;
+                    if (c < 0 || c >= g.cols || !g.IsFreeCellIndexGrid(ci.gridIndex + dRow * g.cols + dCol)) {
                         return;
                     }
                 }
@@ -194,7 +191,6 @@ namespace TetrisColor
             }
 
             if (_pressedInGrid && g.state == Grid.STATE.Running) {
-                _pressedInGrid = false;
                 float dx = w.x - _pressPos.x, dy = w.y - _pressPos.y;
                 if (Mathf.Abs(dx) < 0.5f * g.cellWidth && Mathf.Abs(dy) < 0.5f * g.cellHeight) {
                     GestureClick();

@@ -21,9 +21,9 @@ namespace AdServer
 		/// <summary>Video networks in order; the first may carry ":seconds" of cooldown (videoad_unity_*.pl).</summary>
 		public string VideoList = "qualatra:0,vungle,adcolony,admobinterstitial,qualatrainterstitial";
 		/// <summary>Seconds before the next video list may be fetched (adnw_unity.pl).</summary>
-		public string PlayedLogAnswer = "0";
+		const string PlayedLogAnswer = "0";
 		/// <summary>Where redirects send the player; the ad's name is added as the query.</summary>
-		public string StoreUrl = "http://store.apps.example/details/";
+		const string StoreUrl = "http://store.apps.example/details/";
 
 		/// <summary>Each request as logged: method, URL and form fields.</summary>
 		public readonly List<string> Requests = new List<string>();
@@ -33,23 +33,12 @@ namespace AdServer
 
 		Server(HttpListener listener) { this.listener = listener; }
 
-		/// <summary>Starts listening on the port for any host name (proxied requests), else on loopback only.</summary>
+		/// <summary>Starts listening on the port for any host name (proxied requests).</summary>
 		public static Server Start(int port)
 		{
 			HttpListener l = new HttpListener();
 			l.Prefixes.Add("http://+:" + port + "/");
-			try
-			{
-				l.Start();
-			}
-			catch (HttpListenerException)
-			{
-				l.Close();
-				l = new HttpListener();
-				l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-				l.Prefixes.Add("http://localhost:" + port + "/");
-				l.Start();
-			}
+			l.Start();
 			Server s = new Server(l);
 			Thread t = new Thread(s.Loop) { IsBackground = true, Name = "AdServer" };
 			t.Start();
@@ -58,7 +47,7 @@ namespace AdServer
 
 		public void Stop()
 		{
-			try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
+			listener.Close();
 		}
 
 		void Loop()
@@ -67,9 +56,7 @@ namespace AdServer
 			{
 				HttpListenerContext c;
 				try { c = listener.GetContext(); }
-				catch (HttpListenerException) { return; }
-				catch (ObjectDisposedException) { return; }
-				catch (InvalidOperationException) { return; }
+				catch (Exception) { return; } // stopped
 				ThreadPool.QueueUserWorkItem(delegate { Serve(c); });
 			}
 		}
@@ -179,7 +166,7 @@ namespace AdServer
 		}
 
 		/// <summary>A plain RGB PNG of one colour, with a darker frame so the size shows.</summary>
-		public static byte[] EncodePng(int width, int height, byte red, byte green, byte blue)
+		static byte[] EncodePng(int width, int height, byte red, byte green, byte blue)
 		{
 			MemoryStream raw = new MemoryStream();
 			for (int y = 0; y < height; y++)

@@ -17,26 +17,24 @@ public static class AdColony
 
 	/// <summary>The stand-in's switch: when true no zone has a video.</summary>
 	public static bool NoFill;
-	public static string AppVersion, AppId;
 	public static readonly List<string> Zones = new List<string>();
 	static bool showing;
 
 	public static void Configure(string appVersion, string appId, params string[] zoneIds)
 	{
-		AppVersion = appVersion; AppId = appId;
 		Zones.Clear();
 		Zones.AddRange(zoneIds);
 	}
 
 	public static bool IsVideoAvailable(string zoneId)
 	{
-		return AppId != null && Zones.Contains(zoneId) && !NoFill && !showing;
+		return Zones.Contains(zoneId) && !NoFill && !showing;
 	}
 
-	/// <summary>Plays the first (or given) zone's video: OnVideoStarted, then OnVideoFinished(true) when it closes.</summary>
-	public static bool ShowVideoAd(string zoneId = null)
+	/// <summary>Plays the first zone's video: OnVideoStarted, then OnVideoFinished(true) when it closes.</summary>
+	public static bool ShowVideoAd()
 	{
-		if (!IsVideoAvailable(zoneId ?? (Zones.Count > 0 ? Zones[0] : null))) return false;
+		if (Zones.Count == 0 || !IsVideoAvailable(Zones[0])) return false;
 		showing = true;
 		FullScreen.Show(delegate { Callbacks.Fire(OnVideoStarted); },
 			delegate { showing = false; Callbacks.Fire(OnVideoFinished, true); });

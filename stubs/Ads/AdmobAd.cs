@@ -1,6 +1,5 @@
 // Stand-in for the Windows Phone AdMob plug-in (AdmobAd singleton, AdmobAdAgent component and its static
 // events): banners always fill, unless AdmobAd.NoFill is set.
-using System.Collections.Generic;
 using StandIns;
 using UnityEngine;
 
@@ -76,20 +75,19 @@ public class AdmobAdAgent : MonoBehaviour
 
 	public string bannerAdUnitIdWindowsPhone;
 
-	static readonly List<GameObject> retained = new List<GameObject>();
+	static GameObject retained;
 
 	/// <summary>Keeps the first such object across scenes and destroys later copies (a kept one that was
 	/// destroyed no longer counts).</summary>
 	public static void RetainGameObject(ref bool instanceFound, GameObject gameObject, GameObject[] keepWith)
 	{
-		retained.RemoveAll(g => g == null);
-		if (instanceFound && retained.Exists(g => g.name == gameObject.name))
+		if (instanceFound && retained != null)
 		{
 			Destroy(gameObject);
 			return;
 		}
 		instanceFound = true;
-		retained.Add(gameObject);
+		retained = gameObject;
 		DontDestroyOnLoad(gameObject);
 		if (keepWith != null) foreach (GameObject g in keepWith) DontDestroyOnLoad(g);
 	}

@@ -19,11 +19,11 @@ namespace UnityEngine.Advertisements
 		public static bool NoFill;
 		public static bool allowPrecache { get; set; }
 		public static string GameId;
-		public static bool TestMode, IsShowing;
+		public static bool IsShowing;
 
 		public static bool isSupported { get { return true; } }
 
-		public static void Initialize(string appId, bool testMode) { GameId = appId; TestMode = testMode; }
+		public static void Initialize(string appId, bool testMode) { GameId = appId; }
 
 		public static bool isReady() { return GameId != null && !NoFill && !IsShowing; }
 

@@ -43,7 +43,6 @@ namespace GoogleMobileAds.Api
 		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
 		public int Width, Height;
 		public AdSize(int width, int height) { Width = width; Height = height; }
-		public override string ToString() { return this == SmartBanner ? "SmartBanner" : Width + "x" + Height; }
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs
@@ -80,7 +79,7 @@ namespace GoogleMobileAds.Api
 		public readonly string AdUnitId;
 		public readonly AdSize Size;
 		public readonly AdPosition Position;
-		public bool Loaded, Visible, Destroyed;
+		public bool Visible, Destroyed;
 
 		public BannerView(string adUnitId, AdSize size, AdPosition position)
 		{
@@ -89,7 +88,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			Common.AdLoad.Answer(this, () => AdLoaded, () => AdFailedToLoad, delegate { Loaded = !Destroyed; Visible = !Destroyed; });
+			Common.AdLoad.Answer(this, () => AdLoaded, () => AdFailedToLoad, delegate { Visible = !Destroyed; });
 		}
 
 		public void Show() { Visible = !Destroyed; }

@@ -8,18 +8,15 @@ public static class Vungle
 
 	/// <summary>The stand-in's switch: when true no ad is available.</summary>
 	public static bool NoFill;
-	public static string AndroidAppId, IosAppId;
+	public static string AndroidAppId;
 	static bool playing;
 
-	public static void init(string androidAppId, string iosAppId)
-	{
-		AndroidAppId = androidAppId; IosAppId = iosAppId;
-	}
+	public static void init(string androidAppId, string iosAppId) { AndroidAppId = androidAppId; }
 
 	public static bool isAdvertAvailable() { return AndroidAppId != null && !NoFill && !playing; }
 
 	/// <summary>Plays an ad over the app; onAdEndedEvent fires when it closes.</summary>
-	public static void playAd(bool incentivized = false, string user = "")
+	public static void playAd(bool incentivized, string user)
 	{
 		if (!isAdvertAvailable()) return;
 		playing = true;

@@ -3,13 +3,11 @@ using UnityEngine;
 
 public class MeshExploder : MonoBehaviour
 {
-	public float fragmentsLifetime = 1f;
-
 	public void Explode()
 	{
 		GameObject fragments = new GameObject(gameObject.name + " (Exploded)");
 		fragments.transform.position = transform.position;
 		fragments.transform.localScale = transform.lossyScale;
-		Destroy(fragments, fragmentsLifetime);
+		Destroy(fragments, 1f);
 	}
 }

@@ -12,9 +12,9 @@ public class ScoreFlash
 	public const float SecondsShown = 3f;
 	readonly List<KeyValuePair<float, string>> pushed = new List<KeyValuePair<float, string>>();
 
-	public void PushLocal(object message)
+	public void PushLocal(string message)
 	{
-		pushed.Add(new KeyValuePair<float, string>(Time.time, message == null ? "" : message.ToString()));
+		pushed.Add(new KeyValuePair<float, string>(Time.time, message));
 	}
 
 	/// <summary>The messages on screen now.</summary>

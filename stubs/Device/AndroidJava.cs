@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -16,9 +15,7 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			type = Find(className);
-			ConstructorInfo ctor = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Length == args.Length);
-			if (ctor == null) throw new Exception("java.lang.NoSuchMethodError: <init> in " + className);
-			instance = ctor.Invoke(Convert(ctor.GetParameters(), args));
+			instance = Activator.CreateInstance(type, args);
 		}
 
 		protected AndroidJavaObject(string className, bool staticOnly)
@@ -41,23 +38,9 @@ namespace UnityEngine
 		/// <summary>An instance call on a class object (no instance) reaches the static method.</summary>
 		object Invoke(string name, object target, object[] args)
 		{
-			MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-				.Where(x => x.Name == name && x.GetParameters().Length == args.Length && (x.IsStatic || target != null))
-				.OrderBy(x => x.IsStatic == (target == null) ? 0 : 1).FirstOrDefault();
+			MethodInfo m = type.GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length && (x.IsStatic || target != null));
 			if (m == null) throw new Exception("java.lang.NoSuchMethodError: " + name + " in " + type.Name);
-			try { return m.Invoke(m.IsStatic ? null : target, Convert(m.GetParameters(), args)); }
-			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
-		}
-
-		static object[] Convert(ParameterInfo[] ps, object[] args)
-		{
-			object[] res = new object[args.Length];
-			for (int i = 0; i < args.Length; i++)
-			{
-				Type pt = ps[i].ParameterType;
-				res[i] = args[i] == null || pt.IsInstanceOfType(args[i]) ? args[i] : System.Convert.ChangeType(args[i], pt);
-			}
-			return res;
+			return m.Invoke(m.IsStatic ? null : target, args);
 		}
 	}
 

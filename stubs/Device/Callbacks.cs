@@ -11,7 +11,7 @@ namespace StandIns
 	/// <summary>How long a full-screen ad or plug-in activity covers the app (simulated seconds).</summary>
 	public static class FullScreen
 	{
-		public static float Seconds = 6f;
+		public const float Seconds = 6f;
 
 		/// <summary>Next frame: the app pauses and onOpened runs; after seconds: onClosed runs, then the app resumes.</summary>
 		internal static void Show(Action onOpened, Action onClosed, float seconds)
@@ -26,8 +26,10 @@ namespace StandIns
 	/// <summary>Runs queued plug-in callbacks from a kept object's Update (the engine's message pump).</summary>
 	public class Callbacks : MonoBehaviour
 	{
+		class Queued { public int frame; public float time; public Action action; }
+
 		static Callbacks runner;
-		readonly List<KeyValuePair<KeyValuePair<int, float>, Action>> queue = new List<KeyValuePair<KeyValuePair<int, float>, Action>>();
+		readonly List<Queued> queue = new List<Queued>();
 
 		/// <summary>Runs action on a later frame, once seconds of game time have passed.</summary>
 		internal static void Later(float seconds, Action action)
@@ -38,20 +40,19 @@ namespace StandIns
 				DontDestroyOnLoad(go);
 				runner = go.AddComponent<Callbacks>();
 			}
-			runner.queue.Add(new KeyValuePair<KeyValuePair<int, float>, Action>(
-				new KeyValuePair<int, float>(Time.frameCount, Time.time + seconds), action));
+			runner.queue.Add(new Queued { frame = Time.frameCount, time = Time.time + seconds, action = action });
 		}
 
 		void Update()
 		{
 			for (int i = 0; i < queue.Count; i++)
 			{
-				KeyValuePair<KeyValuePair<int, float>, Action> item = queue[i];
-				if (item.Key.Key < Time.frameCount && item.Key.Value <= Time.time)
+				Queued item = queue[i];
+				if (item.frame < Time.frameCount && item.time <= Time.time)
 				{
 					queue.RemoveAt(i);
 					i--;
-					item.Value();
+					item.action();
 				}
 			}
 		}

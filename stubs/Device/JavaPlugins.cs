@@ -39,13 +39,12 @@ namespace JavaPlugins
 		public static bool getAdLimitTracking() { return LimitTracking; }
 	}
 
-	/// <summary>A native progress dialog; Last is the one created most recently.</summary>
+	/// <summary>A native progress dialog.</summary>
 	public class ProgressDialog
 	{
-		public static ProgressDialog Last;
 		public readonly string Color;
 		public bool Visible;
-		public ProgressDialog(string color) { Color = color; Last = this; }
+		public ProgressDialog(string color) { Color = color; }
 		public void setVisibility(bool visible) { Visible = visible; }
 		public bool isVisible() { return Visible; }
 	}
@@ -70,7 +69,6 @@ namespace JavaPlugins
 		public static bool NoFill;
 		public static object[] Preferences;
 		public static bool Initialized, Fetched;
-		public static int Plays;
 
 		public static void setPreferences(bool isTest, int adId, int adIdTablet, string storeUri, bool logging,
 			string[] categories, string[] categoriesTablet, string[] categoriesCat, int age, string gender)
@@ -83,7 +81,6 @@ namespace JavaPlugins
 		public static bool playAd()
 		{
 			if (!isAdAvailable()) return false;
-			Plays++;
 			Activity.Start(false);
 			return true;
 		}
@@ -95,13 +92,12 @@ namespace JavaPlugins
 		public static bool NoFill;
 		public static bool BackButtonLocked;
 		public static long TimeBeforeBackButton, TimeBackButtonLocked;
-		public static int Starts;
 
 		public static void setPreferences(bool backButtonLocked, long timeBeforeBackButton, long timeBackButtonLocked)
 		{
 			BackButtonLocked = backButtonLocked; TimeBeforeBackButton = timeBeforeBackButton; TimeBackButtonLocked = timeBackButtonLocked;
 		}
-		public static void startActivity() { Starts++; Activity.Start(NoFill); }
+		public static void startActivity() { Activity.Start(NoFill); }
 	}
 
 	public class YuMeInterface
@@ -120,10 +116,9 @@ namespace JavaPlugins
 		/// <summary>The stand-in's switch: when true the activity finds no ad and closes at once.</summary>
 		public static bool NoFill;
 		public static long TimeBeforeBackButton;
-		public static int Starts;
 
 		public static void setPreferences(long timeBeforeBackButton) { TimeBeforeBackButton = timeBeforeBackButton; }
-		public static void startActivity() { Starts++; Activity.Start(NoFill || !YuMeInterface.Initialized); }
+		public static void startActivity() { Activity.Start(NoFill || !YuMeInterface.Initialized); }
 	}
 
 	public class Tremor
@@ -132,14 +127,13 @@ namespace JavaPlugins
 		public static bool NoFill;
 		public static bool Test, Initialized;
 		public static string AdId, Gender;
-		public static int Age, Plays;
+		public static int Age;
 
 		public static void setPreferences(bool test, string adId, int age, string gender) { Test = test; AdId = adId; Age = age; Gender = gender; }
 		public static void init() { Initialized = true; }
 		public static bool playAd()
 		{
 			if (!Initialized || NoFill) return false;
-			Plays++;
 			Activity.Start(false);
 			return true;
 		}

@@ -11,23 +11,19 @@ namespace UnityEngine
     public class GUIRecord
     {
         public string Kind; public Rect Rect; public string Text;
-        public GUIRecord() { }
         public GUIRecord(string kind, Rect rect, string text) { Kind = kind; Rect = rect; Text = text; }
-        public override string ToString() { return Kind + " " + Rect + " \"" + Text + "\""; }
     }
 
     public static class Engine
     {
         class Scene { public int index; public string name; public Action build; }
         class Pending { public Object obj; public float time; }
-        internal class InvokeCall { public MonoBehaviour owner; public string method; public float time, rate; }
         internal class InputFrame { public List<Touch> touches = new List<Touch>(); public int mouse; public Vector2? pos; public HashSet<KeyCode> keys = new HashSet<KeyCode>(); }
 
         static readonly List<GameObject> objects = new List<GameObject>(), prefabs = new List<GameObject>();
         static readonly List<Scene> scenes = new List<Scene>();
         static readonly List<Pending> destroys = new List<Pending>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         static readonly List<KeyValuePair<AsyncOperation, int>> asyncLoads = new List<KeyValuePair<AsyncOperation, int>>();
         internal static readonly List<InputFrame> inputQueue = new List<InputFrame>();
         static Scene pendingLoad;
@@ -54,7 +50,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject g in objects.Concat(prefabs).ToList()) foreach (GameObject t in g.Tree(true).ToList()) { t.destroyed = true; t.components.ForEach(c => c.destroyed = true); }
-            objects.Clear(); prefabs.Clear(); scenes.Clear(); destroys.Clear(); coroutines.Clear(); invokes.Clear(); asyncLoads.Clear();
+            objects.Clear(); prefabs.Clear(); scenes.Clear(); destroys.Clear(); coroutines.Clear(); asyncLoads.Clear();
             inputQueue.Clear(); PendingClicks.Clear(); PendingClickPoints.Clear(); OpenedUrls.Clear(); Exceptions.Clear();
             pendingLoad = null; building = inFrame = endOfFramePhase = false; QuitRequested = false;
             Drawn = new List<GUIRecord>();
@@ -94,7 +90,6 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in Running(false))
                     if (b.running && !b.started) { b.started = true; Messages.Call(b, "Start", null); }
                 Send("Update");
-                RunInvokes();
                 RunCoroutines(false);
                 Send("LateUpdate");
                 GUI.BeginFrame();
@@ -114,20 +109,20 @@ namespace UnityEngine
         public static void Pause(bool paused) { Send("OnApplicationPause", paused, false); }
         public static void Tap(Vector2 screen)
         {
-            inputQueue.Add(Touching(screen, Vector2.zero, TouchPhase.Began));
-            inputQueue.Add(Touching(screen, Vector2.zero, TouchPhase.Ended));
+            inputQueue.Add(Touching(screen, TouchPhase.Began));
+            inputQueue.Add(Touching(screen, TouchPhase.Ended));
         }
         public static void Swipe(Vector2 from, Vector2 to)
         {
             const int steps = 5;
-            inputQueue.Add(Touching(from, Vector2.zero, TouchPhase.Began));
-            for (int i = 1; i < steps; i++) inputQueue.Add(Touching(Vector2.Lerp(from, to, i / (float)steps), (to - from) / steps, TouchPhase.Moved));
-            inputQueue.Add(Touching(to, (to - from) / steps, TouchPhase.Ended));
+            inputQueue.Add(Touching(from, TouchPhase.Began));
+            for (int i = 1; i < steps; i++) inputQueue.Add(Touching(Vector2.Lerp(from, to, i / (float)steps), TouchPhase.Moved));
+            inputQueue.Add(Touching(to, TouchPhase.Ended));
         }
-        static InputFrame Touching(Vector2 p, Vector2 delta, TouchPhase phase)
+        static InputFrame Touching(Vector2 p, TouchPhase phase)
         {
             InputFrame f = new InputFrame { pos = p, mouse = phase == TouchPhase.Began ? 1 : phase == TouchPhase.Ended ? 3 : 2 };
-            f.touches.Add(new Touch { position = p, deltaPosition = delta, phase = phase, fingerId = 0, tapCount = 1, deltaTime = FrameTime });
+            f.touches.Add(new Touch { position = p, phase = phase });
             return f;
         }
         public static void Key(KeyCode k)
@@ -161,7 +156,7 @@ namespace UnityEngine
             bool act = b.go.inScene && !b.go.destroyed && b.go.activeInHierarchy;
             MonoBehaviour mb = b as MonoBehaviour;
             if (act && !b.awoken) { b.awoken = true; if (mb != null) Messages.Call(mb, "Awake", null); }
-            bool run = act && b.enabled && !b.destroyed && b.go.activeInHierarchy;
+            bool run = act && b.enabled;
             if (run && !b.running) { b.running = true; if (mb != null) Messages.Call(mb, "OnEnable", null); }
             else if (!run && b.running) { b.running = false; if (mb != null) Messages.Call(mb, "OnDisable", null); }
         }
@@ -202,13 +197,11 @@ namespace UnityEngine
         {
             HashSet<Behaviour> set = new HashSet<Behaviour>(bs);
             coroutines.RemoveAll(c => { if (set.Contains(c.owner)) { c.done = true; return true; } return false; });
-            invokes.RemoveAll(i => set.Contains(i.owner));
         }
 
         internal static Object[] Typed(IEnumerable<Object> items, Type type)
         {
             List<Object> l = items.ToList();
-            if (!typeof(Object).IsAssignableFrom(type)) return l.ToArray();
             Object[] a = (Object[])Array.CreateInstance(type, l.Count);
             l.CopyTo(a);
             return a;
@@ -252,10 +245,10 @@ namespace UnityEngine
         }
         internal static void SendToAll(string message, object arg) { Send(message, arg, false); }
 
-        // ---- coroutines and Invoke ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, System.Collections.IEnumerator routine, string name)
+        // ---- coroutines ----
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, System.Collections.IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = name };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             if (routine == null) { c.done = true; return c; }
             if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy)
             {
@@ -276,7 +269,7 @@ namespace UnityEngine
             if (y is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
             else if (y is WaitForEndOfFrame) { c.endOfFrame = true; if (inFrame && !endOfFramePhase) c.resumeFrame = Time.frameCount; }
             else if (y is Coroutine inner) c.inner = inner;
-            else if (y is System.Collections.IEnumerator e) c.inner = StartCoroutine(c.owner, e, null);
+            else if (y is System.Collections.IEnumerator e) c.inner = StartCoroutine(c.owner, e);
             else c.waitOn = y;
         }
         static bool Ready(Coroutine c, bool endPhase)
@@ -293,24 +286,6 @@ namespace UnityEngine
                 if (Ready(c, endPhase)) Step(c);
             }
         }
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == owner && match(c)).ToList()) { c.done = true; coroutines.Remove(c); }
-        }
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
-        {
-            invokes.Add(new InvokeCall { owner = owner, method = method, time = Time.time + delay, rate = rate });
-        }
-        static void RunInvokes()
-        {
-            foreach (InvokeCall i in invokes.ToList())
-            {
-                if (Object.IsNull(i.owner)) { invokes.Remove(i); continue; }
-                if (i.time > Time.time + 1e-5f || !i.owner.gameObject.activeInHierarchy) continue;
-                if (i.rate > 0) i.time += i.rate; else invokes.Remove(i);
-                if (!Messages.Call(i.owner, i.method, null)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
-            }
-        }
 
         // ---- scenes ----
         static Scene FindScene(int index) { return scenes.FirstOrDefault(s => s.index == index); }
@@ -321,41 +296,37 @@ namespace UnityEngine
             if (s == null) Debug.LogError("Level '" + level + "' (" + (level is int ? level : -1) + ") couldn't be loaded because it has not been added to the build settings.\nTo add a level to the build settings use the menu File->Build Settings...");
             return s;
         }
-        internal static void RequestLoad(object level, bool additive)
+        internal static void RequestLoad(object level)
         {
             Scene s = Resolve(level);
             if (s == null) return;
-            if (inFrame && !additive) pendingLoad = s; else DoLoad(s, additive);
+            if (inFrame) pendingLoad = s; else DoLoad(s);
         }
-        internal static AsyncOperation RequestLoadAsync(object level, bool additive)
+        internal static AsyncOperation RequestLoadAsync(object level)
         {
             Scene s = Resolve(level);
             if (s == null) return null;
             AsyncOperation op = new AsyncOperation();
-            op.activate = () => DoLoad(s, additive);
+            op.activate = () => DoLoad(s);
             asyncLoads.Add(new KeyValuePair<AsyncOperation, int>(op, Time.frameCount));
             return op;
         }
         internal static bool IsLoading { get { return pendingLoad != null || asyncLoads.Count > 0; } }
         static void RunLoads()
         {
-            if (pendingLoad != null) { Scene s = pendingLoad; pendingLoad = null; DoLoad(s, false); }
+            if (pendingLoad != null) { Scene s = pendingLoad; pendingLoad = null; DoLoad(s); }
             if (asyncLoads.Count == 0 || asyncLoads[0].Value >= Time.frameCount) return;
             AsyncOperation op = asyncLoads[0].Key;
-            op.prog = 0.9f;
             if (!op.allowSceneActivation) return;
             asyncLoads.RemoveAt(0);
             op.activate();
-            op.prog = 1f; op.done = true;
+            op.done = true;
         }
-        static void DoLoad(Scene s, bool additive)
+        static void DoLoad(Scene s)
         {
-            if (!additive)
-            {
-                foreach (GameObject g in objects.Where(o => o.transform.parent == null && !o.keepOnLoad && !o.destroyed).ToList()) DestroyNow(g);
-                // The old scene's prefabs are unloaded with it (FindObjectsOfTypeAll no longer sees them).
-                prefabs.Clear();
-            }
+            foreach (GameObject g in objects.Where(o => o.transform.parent == null && !o.keepOnLoad && !o.destroyed).ToList()) DestroyNow(g);
+            // The old scene's prefabs are unloaded with it (FindObjectsOfTypeAll no longer sees them).
+            prefabs.Clear();
             HashSet<GameObject> before = new HashSet<GameObject>(objects);
             Application.loadedLevel = s.index; Application.loadedLevelName = s.name;
             Time.LevelLoaded();
@@ -371,12 +342,6 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left, right, top, bottom;
-        public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-        public Rect Add(Rect r) { return new Rect(r.x - left, r.y - top, r.width + horizontal, r.height + vertical); }
-        public Rect Remove(Rect r) { return new Rect(r.x + left, r.y + top, r.width - horizontal, r.height - vertical); }
-        public override string ToString() { return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom); }
     }
 }

@@ -29,7 +29,7 @@ namespace UnityEngine
         }
 
         internal static void Push(Rect area) { saved.Push(groups); groups = new Stack<Group>(); groups.Push(new Group { x = area.x, y = area.y }); }
-        internal static void Pop() { if (saved.Count > 0) groups = saved.Pop(); }
+        internal static void Pop() { groups = saved.Pop(); }
 
         // Takes the next slot of the current group.
         static Rect Next(float w, float h)

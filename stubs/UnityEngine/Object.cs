@@ -13,9 +13,7 @@ namespace UnityEngine
         int id = ++nextId;
         string objName = "";
         internal bool destroyed;
-        public HideFlags hideFlags { get; set; }
         public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-        public int GetInstanceID() { return id; }
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
@@ -24,13 +22,11 @@ namespace UnityEngine
         public override int GetHashCode() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -39,8 +35,7 @@ namespace UnityEngine
         // Active scene objects only, as the engine does (no assets, no inactive objects).
         public static Object[] FindObjectsOfType(Type type) { return Engine.Typed(Engine.AllOfType(type, false), type); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.AllOfType(typeof(T), false).Cast<T>().ToArray(); }
-        public static Object FindObjectOfType(Type type) { return Engine.AllOfType(type, false).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T FindObjectOfType<T>() where T : Object { return (T)Engine.AllOfType(typeof(T), false).FirstOrDefault(); }
         internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.id = ++nextId; return o; }
     }
 
@@ -49,7 +44,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, inScene, keepOnLoad;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
@@ -64,14 +58,12 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public bool active_ { get { return activeInHierarchy; } }
         public void SetActive(bool value)
         {
             if (active == value) return;
             active = value;
             Engine.RefreshTree(this);
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         internal Component AddComponentInternal(Component c)
         {
@@ -88,9 +80,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !IsNull(c) && type.IsInstanceOfType(c)); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => !IsNull(c) && c.GetType().Name == type); }
-        public Component[] GetComponents(Type type) { return components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray(); }
-        public T[] GetComponents<T>() { return components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray(); }
         internal IEnumerable<GameObject> Tree(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
@@ -99,18 +88,6 @@ namespace UnityEngine
         }
         public Component GetComponentInChildren(Type type) { return Tree(false).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return Tree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = transform; t != null; t = t.parent) { Component c = t.gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -124,33 +101,8 @@ namespace UnityEngine
             if (!got && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool got = false;
-            foreach (GameObject g in Tree(false).ToList())
-                foreach (Component c in g.components.ToList())
-                    if (c is MonoBehaviour mb && !IsNull(mb)) got |= Messages.Call(mb, methodName, parameter);
-            if (!got && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
 
-        public static GameObject Find(string name)
-        {
-            if (name != null && name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                GameObject root = Engine.SceneObjects.FirstOrDefault(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0]);
-                Transform t = root == null ? null : root.transform.Find(parts[1]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
-            return Engine.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return Engine.SceneObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+        public static GameObject Find(string name) { return Engine.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString());
@@ -166,10 +118,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
     }
 
     public class Component : Object
@@ -179,34 +127,12 @@ namespace UnityEngine
         public Transform transform { get { return go == null ? null : go.transform; } }
         public override string name { get { return go == null ? base.name : go.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
 
         public Renderer renderer { get { return go.renderer; } }
         public AudioSource audio { get { return go.audio; } }
-        public Animation animation { get { return go.animation; } }
-        public Camera camera { get { return go.camera; } }
-        public Collider collider { get { return go.collider; } }
-        public GUITexture guiTexture { get { return go.guiTexture; } }
-        public GUIText guiText { get { return go.guiText; } }
     }
 
     public class Behaviour : Component
@@ -215,7 +141,6 @@ namespace UnityEngine
         internal bool awoken, started, running;
         public bool enabled { get { return on; } set { if (on == value) return; on = value; Engine.Refresh(this); } }
         internal void SetEnabledRaw(bool v) { on = v; }
-        public bool isActiveAndEnabled { get { return on && go != null && go.activeInHierarchy; } }
     }
 
     // Instantiate: deep copy of a GameObject hierarchy (all component fields, references inside the copy remapped).
@@ -245,7 +170,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map, List<Component> comps)
         {
-            GameObject g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, active = src.active };
+            GameObject g = new GameObject(src.name, true) { tag = src.tag, active = src.active };
             map[src] = g;
             foreach (Component c in src.components)
             {

@@ -4,13 +4,13 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
         public TextureWrapMode wrapMode;
     }
 
@@ -18,12 +18,11 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         byte[] pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.width = width; this.height = height; this.format = format;
+            this.width = width; this.height = height;
             pixels = new byte[Math.Max(0, width * height * 4)];
         }
 
@@ -34,7 +33,7 @@ namespace UnityEngine
             try { if (data != null && data.Length > 0) img = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
             catch (Exception) { img = null; }
             if (img == null) { width = height = 8; pixels = new byte[8 * 8 * 4]; return false; }
-            width = img.Width; height = img.Height; format = TextureFormat.RGBA32;
+            width = img.Width; height = img.Height;
             pixels = new byte[width * height * 4];
             int row = width * 4;
             for (int y = 0; y < height; y++) Buffer.BlockCopy(img.Data, (height - 1 - y) * row, pixels, y * row, row);
@@ -50,16 +49,10 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color)
         {
             if (pixels.Length == 0) return;
-            Color32 c = color; int i = Index(x, y);
-            pixels[i] = c.r; pixels[i + 1] = c.g; pixels[i + 2] = c.b; pixels[i + 3] = c.a;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (pixels.Length == 0) return Color.clear;
             int i = Index(x, y);
-            return new Color32(pixels[i], pixels[i + 1], pixels[i + 2], pixels[i + 3]);
+            pixels[i] = Byte(color.r); pixels[i + 1] = Byte(color.g); pixels[i + 2] = Byte(color.b); pixels[i + 3] = Byte(color.a);
         }
+        static byte Byte(float f) { return (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255); }
 
         public void Apply() { }
     }

@@ -18,13 +18,9 @@ namespace UnityEngine
         }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public byte[] data { get { return Encoding.UTF8.GetBytes(body.ToString()); } }
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
     }
 
-    // GET, or POST when there is a body; the fields fill in from a background task and isDone turns true last.
+    // GET without a form, else POST of the form; the fields fill in from a background task and isDone turns true last.
     public class WWW : IDisposable
     {
         static HttpClient client;
@@ -50,46 +46,31 @@ namespace UnityEngine
 
         volatile bool done;
         byte[] data = new byte[0];
-        Texture2D tex;
         Dictionary<string, string> headersIn = new Dictionary<string, string>();
         readonly System.Threading.CancellationTokenSource cancel = new System.Threading.CancellationTokenSource();
 
-        public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1 : 0; } }
         public byte[] bytes { get { return done ? data : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(data) : string.Empty; } }
         public Dictionary<string, string> responseHeaders { get { return headersIn; } }
-        public Texture2D texture
+
+        public WWW(string url, WWWForm form)
         {
-            get
-            {
-                if (!done) return null;
-                if (tex == null) { tex = new Texture2D(2, 2); tex.LoadImage(data); }
-                return tex;
-            }
+            byte[] postData = form == null ? null : form.data;
+            Task.Run(() => Run(url, postData));
         }
 
-        public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            this.url = url;
-            Task.Run(() => Run(url, postData, headers));
-        }
-
-        async Task Run(string url, byte[] postData, Dictionary<string, string> headers)
+        async Task Run(string url, byte[] postData)
         {
             try
             {
                 HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-                if (postData != null) req.Content = new ByteArrayContent(postData);
-                if (headers != null)
-                    foreach (KeyValuePair<string, string> h in headers)
-                        if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-                            req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                if (postData != null)
+                {
+                    req.Content = new ByteArrayContent(postData);
+                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
                 using (HttpResponseMessage res = await Client().SendAsync(req, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
                 {
                     Dictionary<string, string> got = new Dictionary<string, string>();
@@ -101,11 +82,7 @@ namespace UnityEngine
                     if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + (res.ReasonPhrase ?? res.StatusCode.ToString());
                 }
             }
-            catch (Exception e)
-            {
-                Exception inner = e is AggregateException && e.InnerException != null ? e.InnerException : e;
-                error = inner.Message;
-            }
+            catch (Exception e) { error = e.Message; }
             done = true;
         }
 

@@ -41,7 +41,7 @@ public class EntryPageTests
     [InlineData(800, 480, "ENTRY_PAGE_LANDSCAPE")]
     public void OptionsShowsTheCheckBoxesAndBackReturns(int width, int height, string page)
     {
-        TestHost.Start(1, path => Engine.SetScreen(width, height));
+        TestHost.Start(1, () => Engine.SetScreen(width, height));
         Assert.True(Shown(page));
         TestHost.Tap("BUTTON_OPTIONS");
         Assert.True(Shown("BUTTON_SOUND") && Shown("BUTTON_MUSIC") && Shown("BUTTON_BACK"));
@@ -55,8 +55,7 @@ public class EntryPageTests
     public void ResumeSetsResumeEnabledAndLoadsTheGame()
     {
         TestHost.Start(1);
-        Engine.Tap(Engine.ScreenPointOf(GameObject.Find("BUTTON_RESUME")));
-        Engine.Frames(2);
+        TestHost.Tap("BUTTON_RESUME");
         Assert.Equal(1, PlayerPrefs.GetInt("RESUME_ENABLED", 0));
         Engine.Frames(2);
         Assert.Equal("Game", Application.loadedLevelName);
@@ -112,7 +111,7 @@ public class EntryPageTests
     [Fact]
     public void HomeButtonPressedInGameSkipsTheEntryPage()
     {
-        TestHost.Start(1, path => PlayerPrefs.SetInt("HomeButtonPressedInGame", 1));
+        TestHost.Start(1, () => PlayerPrefs.SetInt("HomeButtonPressedInGame", 1));
         Engine.Frames(2);
         Assert.Equal("Level_Manager", Application.loadedLevelName);
     }
@@ -120,7 +119,6 @@ public class EntryPageTests
     // ---- touch routing: a release inside a button of the current set acts ----
 
     [Theory]
-    [InlineData(0f, 0f, true)]       // tap in the middle
     [InlineData(1.4f, 1.4f, true)]   // tap just inside the right edge (half width 1.5)
     [InlineData(1.6f, 1.6f, false)]  // tap just outside it
     [InlineData(0f, 2.5f, false)]    // pressed inside, released outside

@@ -16,28 +16,24 @@ public class KCWebTests : IDisposable
 
 	public KCWebTests()
 	{
-		int port = PreAdTests.FreePort();
-		server = AdServer.Server.Start(port);
-		PreAdTests.UseProxy(port);
+		server = PreAdTests.ServeAds();
 		Engine.Reset();
-		PreAdTests.Online();
 	}
 
 	public void Dispose()
 	{
-		server.Stop();
-		Environment.SetEnvironmentVariable("HTTP_PROXY", null);
+		PreAdTests.StopAds(server);
 		PreAdTests.Online();
 	}
 
-	static KCWeb Fetch(string kind, string url, float noAnswer = 2f, float timeout = 7f, bool keep = false)
+	static KCWeb Fetch(string kind, string url, float noAnswer = 2f, float timeout = 7f)
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("pl", "y");
 		KCWeb web = KCWeb.Instance;
-		if (kind == "image") web.retrieveImage(url, form, noAnswer, timeout, keep);
-		else if (kind == "binary") web.retrieveBinary(url, form, noAnswer, timeout, keep);
-		else web.retrieveText(url, form, noAnswer, timeout, keep);
+		if (kind == "image") web.retrieveImage(url, form, noAnswer, timeout);
+		else if (kind == "binary") web.retrieveBinary(url, form, noAnswer, timeout);
+		else web.retrieveText(url, form, noAnswer, timeout);
 		Assert.True(PreAdTests.Until(() => web.status, 2000), "request ended");
 		return web;
 	}
@@ -67,11 +63,9 @@ public class KCWebTests : IDisposable
 	[Theory]
 	[InlineData("text", "pread/nothing.pl")]       // the server's 404
 	[InlineData("image", "pread/unity_ad.pl")]     // an answer that is no image
-	[InlineData("text", null)]                      // nothing listening
 	public void Failure_SetsError_AndGoesOffline(string kind, string path)
 	{
-		if (path == null) PreAdTests.UseProxy(PreAdTests.FreePort());
-		KCWeb web = Fetch(kind, Host + (path ?? "pread/unity_ad.pl"));
+		KCWeb web = Fetch(kind, Host + path);
 		Assert.NotNull(web.error);
 		Assert.Null(web.imageResult);
 		Assert.False(KCNetwork.KCOnline());

@@ -10,17 +10,6 @@ using Xunit;
 /// </summary>
 public class LevelCompletedTests
 {
-    /// <summary>Scene 4 with groups of the given level counts, on the given group and level.</summary>
-    static void Start(int group, int level, params int[] levelsPerGroup)
-    {
-        TestHost.Start(4, path =>
-        {
-            for (int g = 0; g < levelsPerGroup.Length; g++) PlayerPrefs.SetInt("LevelsCount_Group_" + (g + 1), levelsPerGroup[g]);
-            PlayerPrefs.SetInt("CurrentGroupLevel", group);
-            PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", level);
-        });
-    }
-
     static void Create(bool success)
     {
         Engine.Click(success ? "Create Level Success" : "Create Level Fail");
@@ -35,8 +24,6 @@ public class LevelCompletedTests
         Engine.Frames(30);
     }
 
-    static bool Label(string text) { return Engine.Drawn.Exists(r => r.Kind == "Label" && r.Text == text); }
-    static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
     static int Group() { return PlayerPrefs.GetInt("CurrentGroupLevel", 1); }
     static int Level() { return PlayerPrefs.GetInt("CurrentLevelInCurrentGroup", 1); }
 
@@ -45,46 +32,38 @@ public class LevelCompletedTests
     [Fact]
     public void TestValuesButtonsShowASuccessThenAFailScreen()
     {
-        Start(1, 1, 3, 3);
+        TestHost.Start(4, 1, 1, 3, 3);
         Create(true);
-        Assert.True(Label("Level Completed") && Label("Stars: 2/3"));
-        Assert.False(Label("Score: 387"));
+        Assert.True(TestHost.Drew("Label", "Level Completed") && TestHost.Drew("Label", "Stars: 2/3"));
+        Assert.False(TestHost.Drew("Label", "Score: 387"));
         Engine.Wait(3f);
-        Assert.True(Label("Score: 387"));
+        Assert.True(TestHost.Drew("Label", "Score: 387"));
 
         Create(false);
-        Assert.True(Label("Level Failed"));
-        Assert.False(Label("Level Completed"));
+        Assert.True(TestHost.Drew("Label", "Level Failed"));
+        Assert.False(TestHost.Drew("Label", "Level Completed"));
         Assert.Single(Object.FindObjectsOfType<LevelCompleted>());
-        Assert.Equal(5, Pref("LastLevelPlayed"));
+        Assert.Equal(5, TestHost.Pref("LastLevelPlayed"));
     }
 
-    [Fact]
-    public void NextLoadsTheGameOnTheNextLevel()
+    /// <summary>Next plays the next level after a success, the same level again after a fail.</summary>
+    [Theory]
+    [InlineData(1, true)]
+    [InlineData(2, false)]
+    public void NextLoadsTheGameOnTheLevelToPlay(int level, bool success)
     {
-        Start(1, 1, 3, 3);
-        Create(true);
+        TestHost.Start(4, 1, level, 3, 3);
+        Create(success);
         Press("Next Button");
         Assert.Equal("Game", Application.loadedLevelName);
         Assert.Equal(2, Level());
-        Assert.Equal(0, Pref("LastLevelPlayed"));
-    }
-
-    [Fact]
-    public void NextAfterAFailReplaysTheSameLevel()
-    {
-        Start(1, 2, 3, 3);
-        Create(false);
-        Press("Next Button");
-        Assert.Equal("Game", Application.loadedLevelName);
-        Assert.Equal(2, Level());
-        Assert.Equal(0, Pref("LastLevelPlayed"));
+        Assert.Equal(0, TestHost.Pref("LastLevelPlayed"));
     }
 
     [Fact]
     public void MenuGoesToTheLevelManager()
     {
-        Start(1, 1, 3, 3);
+        TestHost.Start(4, 1, 1, 3, 3);
         Create(true);
         Press("Menu Button");
         Assert.Equal("Level_Manager", Application.loadedLevelName);
@@ -98,7 +77,7 @@ public class LevelCompletedTests
     [InlineData(1, 3)]
     public void ReloadReplaysTheLevelJustPlayed(int group, int level)
     {
-        Start(group, level, 3, 3);
+        TestHost.Start(4, group, level, 3, 3);
         GameObject piece = GameObject.Find("Sample Piece(Clone)");
         Create(true);
         Assert.NotEqual(level, Level());
@@ -115,9 +94,9 @@ public class LevelCompletedTests
     public void NextAfterTheLastGroupLoadsTheGameFinishScene()
     {
         List<string> log = new List<string>();
-        Start(2, 3, 3, 3);
+        TestHost.Start(4, 2, 3, 3, 3);
         Create(true);
-        Assert.Equal(6, Pref("LastLevelPlayed"));
+        Assert.Equal(6, TestHost.Pref("LastLevelPlayed"));
         Engine.Log = log.Add;
         try { Press("Next Button"); }
         finally { Engine.Log = System.Console.WriteLine; }
@@ -130,7 +109,7 @@ public class LevelCompletedTests
     [Fact]
     public void AFilledBoardAtTheTargetShowsTheSuccessScreen()
     {
-        TestHost.Start(3, path => { PlayerPrefs.SetInt("LevelsCount_Group_1", 23); PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", 8); });
+        TestHost.Start(3, 1, 8, 23);
         TetrisColor.Grid grid = TetrisColor.Grid.instance;
         grid.score = grid.targetScore;
         for (int i = 0; i < 300 && LevelCompleted.instance == null; i++)
@@ -138,7 +117,7 @@ public class LevelCompletedTests
             TestHost.Tap("Button Down");
             Engine.Frames(20);
         }
-        Assert.True(Label("Level Completed") && Label("New Record!"));
+        Assert.True(TestHost.Drew("Label", "Level Completed") && TestHost.Drew("Label", "New Record!"));
         Press("Next Button");
         Assert.Null(LevelCompleted.instance);
         Assert.Equal(9, TetrisColor.Grid.instance.level);
@@ -149,24 +128,15 @@ public class LevelCompletedTests
     [Fact]
     public void TheResultIsLogged()
     {
-        int port = PreAdTests.FreePort();
-        AdServer.Server server = AdServer.Server.Start(port);
+        AdServer.Server server = PreAdTests.ServeAds();
         try
         {
-            PreAdTests.UseProxy(port);
-            PreAdTests.Online();
-            TestHost.Start(0);
-            Engine.LoadScene("4");
-            Engine.Frames(2);
+            TestHost.StartFromPreAd(4);
             Create(false);
             Assert.True(PreAdTests.Until(() => { lock (server.Requests) return server.Requests.Exists(r => r.Contains("a.pl")); }));
             lock (server.Requests) Assert.Contains(server.Requests, r => r.Contains("a.pl") && r.Contains(" a=1 ") && r.Contains(" g=1 ") && r.Contains(" s=n "));
         }
-        finally
-        {
-            server.Stop();
-            System.Environment.SetEnvironmentVariable("HTTP_PROXY", null);
-        }
+        finally { PreAdTests.StopAds(server); }
     }
 
     // ---- the rules the screen writes ----
@@ -180,24 +150,24 @@ public class LevelCompletedTests
     [InlineData(2, 3, 3, 6, 2, 3, 4)]
     public void SuccessAdvancesTheProgress(int group, int level, int lastUnlocked, int lastPlayed, int newGroup, int newLevel, int newLastUnlocked)
     {
-        Start(group, level, 3, 3);
+        TestHost.Start(4, group, level, 3, 3);
         PlayerPrefs.SetInt("LastUnlockedLevel_Group_" + group, lastUnlocked);
         Create(true);
-        Assert.Equal(lastPlayed, Pref("LastLevelPlayed"));
+        Assert.Equal(lastPlayed, TestHost.Pref("LastLevelPlayed"));
         Assert.Equal(newGroup, Group());
         Assert.Equal(newLevel, Level());
-        Assert.Equal(newLastUnlocked, Pref("LastUnlockedLevel_Group_" + group));
+        Assert.Equal(newLastUnlocked, TestHost.Pref("LastUnlockedLevel_Group_" + group));
         Assert.Equal(newGroup != group, CylaLia.PlayerPrefs.GetBool("IsUnlocked_Group_" + newGroup, false));
     }
 
     [Fact]
     public void AFailStoresNoProgress()
     {
-        Start(1, 1, 3, 3);
+        TestHost.Start(4, 1, 1, 3, 3);
         Create(false);
         Assert.Equal(1, Level());
         Assert.Equal(1, PlayerPrefs.GetInt("LastUnlockedLevel_Group_1", 1));
-        Assert.Equal(0, Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(0, TestHost.Pref("Stars_Group_1_Level_1"));
     }
 
     /// <summary>The best stars of a level are kept.</summary>
@@ -206,11 +176,11 @@ public class LevelCompletedTests
     [InlineData(1, 2, 2)]
     public void StarsKeepTheBest(int stored, int won, int kept)
     {
-        Start(1, 1, 3, 3);
+        TestHost.Start(4, 1, 1, 3, 3);
         PlayerPrefs.SetInt("Stars_Group_1_Level_1", stored);
         GameObject.Find("TestValues").GetComponent<TestValues>().stars = won;
         Create(true);
-        Assert.Equal(kept, Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(kept, TestHost.Pref("Stars_Group_1_Level_1"));
     }
 
     /// <summary>When asked to check, a score above the level's stored best is a new record and is stored.</summary>
@@ -219,11 +189,11 @@ public class LevelCompletedTests
     [InlineData(500, false)]
     public void AHigherScoreIsANewRecord(int best, bool record)
     {
-        Start(1, 1, 3, 3);
+        TestHost.Start(4, 1, 1, 3, 3);
         PlayerPrefs.SetInt("BestScore_Group_1_Level_1", best);
         LevelCompleted.needToCheckNewRecord = true;
         Create(true);
-        Assert.Equal(record, Label("New Record!"));
-        Assert.Equal(record ? 387 : best, Pref("BestScore_Group_1_Level_1"));
+        Assert.Equal(record, TestHost.Drew("Label", "New Record!"));
+        Assert.Equal(record ? 387 : best, TestHost.Pref("BestScore_Group_1_Level_1"));
     }
 }

@@ -14,7 +14,7 @@ public class LevelManagerTests
 {
     static void Start(Action prefs = null)
     {
-        TestHost.Start(2, path => { if (prefs != null) prefs(); });
+        TestHost.Start(2, prefs);
         Engine.Frames(2);
     }
 

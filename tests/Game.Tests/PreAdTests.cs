@@ -21,17 +21,13 @@ public class PreAdTests : IDisposable
 
 	public PreAdTests()
 	{
-		int port = FreePort();
-		server = AdServer.Server.Start(port);
-		UseProxy(port);
+		server = ServeAds();
 		OptimizeScreen.async = null;
-		Online();
 	}
 
 	public void Dispose()
 	{
-		server.Stop();
-		Environment.SetEnvironmentVariable("HTTP_PROXY", null);
+		StopAds(server);
 		Engine.FrameTime = 1f / 60f;
 		OptimizeScreen.async = null;
 		Online();
@@ -47,6 +43,22 @@ public class PreAdTests : IDisposable
 	}
 
 	internal static void UseProxy(int port) { Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port); }
+
+	/// <summary>The stand-in ad server on a free port, reached through HTTP_PROXY, with the network online.</summary>
+	internal static AdServer.Server ServeAds()
+	{
+		int port = FreePort();
+		AdServer.Server server = AdServer.Server.Start(port);
+		UseProxy(port);
+		Online();
+		return server;
+	}
+
+	internal static void StopAds(AdServer.Server server)
+	{
+		server.Stop();
+		Environment.SetEnvironmentVariable("HTTP_PROXY", null);
+	}
 
 	/// <summary>Clears an offline spell left by an earlier test (the clock restarts with the engine).</summary>
 	internal static void Online()
@@ -102,10 +114,7 @@ public class PreAdTests : IDisposable
 	/// <summary>Scene 0 loaded, the pre-ad's premium setting made before its first frame, as the build would have it.</summary>
 	static void StartScene0(bool premium)
 	{
-		Engine.Reset();
-		Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Scenes.RegisterAll();
-		Engine.LoadScene("0");
+		TestHost.Load(0);
 		GameObject.Find("PreAd").GetComponent<CallJavaBridge>().premiumApp = premium;
 		Globals().premiumApp = premium;
 	}
@@ -176,7 +185,7 @@ public class PreAdTests : IDisposable
 	[Fact]
 	public void PreAd_OnWindowsPhone_TheWpScriptFillsGlobals()
 	{
-		TestHost.Start(0, _ => Application.platform = RuntimePlatform.WP8Player);
+		TestHost.Start(0, () => Application.platform = RuntimePlatform.WP8Player);
 		Engine.Wait(1f);
 		GlobalVariables g = Globals();
 		Assert.Equal(new[] { "tetriscolor", "com.example.tetriscolor", "pread" }, new[] { g.global_app_name, g.global_app_build_id, g.global_postpread });

@@ -16,14 +16,7 @@ public class PuzzleTests
 {
     static Grid G { get { return Grid.instance; } }
 
-    static void Level(int level)
-    {
-        TestHost.Start(3, p =>
-        {
-            PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", level);
-            PlayerPrefs.SetInt("LevelsCount_Group_1", 23);
-        });
-    }
+    static void Level(int level) { TestHost.Start(3, 1, level, 23); }
 
     /// <summary>Level 8 with an empty, paused board: the rules are checked by hand.</summary>
     static void Board()
@@ -58,7 +51,6 @@ public class PuzzleTests
     static int[] Cells() { return G.currentCellItems.Where(c => c != null).Select(c => c.gridIndex).OrderBy(i => i).ToArray(); }
     static string Types() { return string.Join(",", G.currentCellItems.Where(c => c != null).OrderBy(c => c.gridIndex).Select(c => (int) c.cellType)); }
     static string Landed() { return string.Join(":", G.cellItems.Select(c => (int) c.cellType + "_" + c.gridIndex).OrderBy(s => s)); }
-    static bool Label(string text) { return Engine.Drawn.Exists(r => r.Kind == "Label" && r.Text == text); }
     static Vector2 Cell(int r, int c) { return new Vector2(32 + 32 * c, 704 - 32 * r); }
 
     // ---- the jobs ----
@@ -193,7 +185,7 @@ public class PuzzleTests
         foreach (int c in new[] { 4, 5, 6 }) Put(T.Obstacle, 1, c);
         Engine.Wait(2f);
         Assert.Equal(Grid.STATE.GameOver, G.state);
-        Assert.True(Label("Level Failed"));
+        Assert.True(TestHost.Drew("Label", "Level Failed"));
         Assert.Equal(5, PlayerPrefs.GetInt("LastLevelPlayed", 0));
         TestHost.Tap("Next Button");
         Engine.Wait(1f);
@@ -214,7 +206,7 @@ public class PuzzleTests
         Engine.Wait(1f);
         Assert.Equal(Grid.STATE.GameOver, G.state);
         Assert.Empty(G.cellItems);
-        Assert.True(Label("Level Completed"));
+        Assert.True(TestHost.Drew("Label", "Level Completed"));
         Engine.Wait(3f);
         TestHost.Tap("Next Button");
         Engine.Wait(1f);

@@ -9,17 +9,6 @@ using Xunit;
 /// </summary>
 public class SampleLevelTests
 {
-    /// <summary>Scene 4 with groups of the given level counts, on the given group and level.</summary>
-    static void Start(int group, int level, params int[] levelsPerGroup)
-    {
-        TestHost.Start(4, path =>
-        {
-            for (int g = 0; g < levelsPerGroup.Length; g++) PlayerPrefs.SetInt("LevelsCount_Group_" + (g + 1), levelsPerGroup[g]);
-            PlayerPrefs.SetInt("CurrentGroupLevel", group);
-            PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", level);
-        });
-    }
-
     /// <summary>The ball falls into ExampleScript's trigger, as the host's `trigger Finish Ball`.</summary>
     static void Finish()
     {
@@ -27,54 +16,43 @@ public class SampleLevelTests
         Engine.Frame();
     }
 
-    static bool Drew(string kind, string text) { return Engine.Drawn.Exists(r => r.Kind == kind && r.Text == text); }
-    static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
-
-    /// <summary>Starts at scene 0 (which keeps the globals and the video ads) and moves on to scene 4.</summary>
-    static void StartFromPreAd()
-    {
-        TestHost.Start(0);
-        Engine.LoadScene("4");
-        Engine.Frames(2);
-    }
-
     // ---- the jobs ----
 
     [Fact]
     public void TheTriggerGivesStarsAndUnlocksTheNextLevel()
     {
-        Start(1, 1, 3, 3);
-        Assert.False(Drew("GUITexture", "Next Level"));
+        TestHost.Start(4, 1, 1, 3, 3);
+        Assert.False(TestHost.Drew("GUITexture", "Next Level"));
         Finish();
-        Assert.Equal(3, Pref("Stars_Group_1_Level_1"));
-        Assert.Equal(2, Pref("CurrentLevelInCurrentGroup"));
-        Assert.Equal(2, Pref("LastUnlockedLevel_Group_1"));
-        Assert.True(Drew("GUITexture", "Next Level"));
+        Assert.Equal(3, TestHost.Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(2, TestHost.Pref("CurrentLevelInCurrentGroup"));
+        Assert.Equal(2, TestHost.Pref("LastUnlockedLevel_Group_1"));
+        Assert.True(TestHost.Drew("GUITexture", "Next Level"));
         Assert.Null(GameObject.Find("Ball"));
     }
 
     [Fact]
     public void TheLevelEditorBuildsTheCurrentLevelOnly()
     {
-        Start(1, 1, 3);
+        TestHost.Start(4, 1, 1, 3);
         GameObject root = GameObject.Find("Level :1-1");
         Assert.Equal(1, root.transform.childCount);
         Transform piece = root.transform.GetChild(0);
         Assert.Equal("Sample Piece(Clone)", piece.name);
         Assert.Equal(new Vector3(0f, 1f, 0f), piece.position);
 
-        Start(1, 2, 3);
+        TestHost.Start(4, 1, 2, 3);
         Assert.Null(GameObject.Find("Sample Piece(Clone)"));
     }
 
     [Fact]
     public void KCExplodeWaitsForTheGlobalsAndSparesASlowDevice()
     {
-        Start(1, 1);
+        TestHost.Start(4, 1, 1);
         Engine.Frames(2);
         Assert.NotNull(GameObject.Find("Exploding Cube"));
 
-        StartFromPreAd();
+        TestHost.StartFromPreAd(4);
         Assert.Null(GameObject.Find("Exploding Cube"));
 
         TestHost.Start(0);
@@ -87,7 +65,7 @@ public class SampleLevelTests
     [Fact]
     public void CreateObjectsMakesItsSpheresAndCopiesUnderTheCover()
     {
-        Start(1, 1);
+        TestHost.Start(4, 1, 1);
         Transform t = GameObject.Find("Create Objects").transform;
         Assert.Equal(11, t.childCount);
         Assert.NotNull(t.FindChild("Copied Cube(Clone)"));
@@ -97,7 +75,7 @@ public class SampleLevelTests
     [Fact]
     public void BackToMenuLoadsTheLevelManager()
     {
-        Start(1, 1);
+        TestHost.Start(4, 1, 1);
         Engine.Click("Back To Menu");
         Engine.Frames(2);
         Assert.Equal(2, Application.loadedLevel);
@@ -107,7 +85,7 @@ public class SampleLevelTests
     public void TheVideoAdButtonGetsItsAnswer()
     {
         List<string> log = new List<string>();
-        StartFromPreAd();
+        TestHost.StartFromPreAd(4);
         Engine.Log = log.Add;
         try
         {
@@ -128,20 +106,20 @@ public class SampleLevelTests
     [InlineData(10.1f, 1)]
     public void StarsComeFromTheElapsedTime(float seconds, int stars)
     {
-        Start(1, 1, 3);
+        TestHost.Start(4, 1, 1, 3);
         Engine.Wait(seconds - Time.time);
         Finish();
-        Assert.Equal(stars, Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(stars, TestHost.Pref("Stars_Group_1_Level_1"));
     }
 
     [Fact]
     public void TheBestStarsAreKept()
     {
-        Start(1, 1, 3);
+        TestHost.Start(4, 1, 1, 3);
         PlayerPrefs.SetInt("Stars_Group_1_Level_1", 3);
         Engine.Wait(11f);
         Finish();
-        Assert.Equal(3, Pref("Stars_Group_1_Level_1"));
+        Assert.Equal(3, TestHost.Pref("Stars_Group_1_Level_1"));
     }
 
     /// <summary>The last level of a group opens the next group, or shows the congratulations when
@@ -151,12 +129,12 @@ public class SampleLevelTests
     [InlineData(2, 2, 3, false)]
     public void TheLastLevelOfAGroupMovesOn(int group, int newGroup, int newLevel, bool next)
     {
-        Start(group, 3, 3, 3);
+        TestHost.Start(4, group, 3, 3, 3);
         Finish();
-        Assert.Equal(newGroup, Pref("CurrentGroupLevel"));
-        Assert.Equal(newLevel, Pref("CurrentLevelInCurrentGroup"));
-        Assert.Equal(4, Pref("LastUnlockedLevel_Group_" + group));
-        Assert.Equal(next, Drew("GUITexture", "Next Level"));
-        Assert.Equal(!next, Drew("GUITexture", "Congratulations"));
+        Assert.Equal(newGroup, TestHost.Pref("CurrentGroupLevel"));
+        Assert.Equal(newLevel, TestHost.Pref("CurrentLevelInCurrentGroup"));
+        Assert.Equal(4, TestHost.Pref("LastUnlockedLevel_Group_" + group));
+        Assert.Equal(next, TestHost.Drew("GUITexture", "Next Level"));
+        Assert.Equal(!next, TestHost.Drew("GUITexture", "Congratulations"));
     }
 }

@@ -11,15 +11,40 @@ using Xunit;
 /// </summary>
 public static class TestHost
 {
-    public static void Start(object scene, Action<string> prefsBeforeLoad = null)
+    public static void Start(object scene, Action beforeLoad = null)
+    {
+        Load(scene, beforeLoad);
+        Engine.Frame();
+    }
+
+    /// <summary>Start with groups of the given level counts stored, on the given group and level.</summary>
+    public static void Start(int scene, int group, int level, params int[] levelsPerGroup)
+    {
+        Start(scene, () =>
+        {
+            for (int g = 0; g < levelsPerGroup.Length; g++) PlayerPrefs.SetInt("LevelsCount_Group_" + (g + 1), levelsPerGroup[g]);
+            PlayerPrefs.SetInt("CurrentGroupLevel", group);
+            PlayerPrefs.SetInt("CurrentLevelInCurrentGroup", level);
+        });
+    }
+
+    /// <summary>Start without its first frame.</summary>
+    public static void Load(object scene, Action beforeLoad = null)
     {
         Engine.Reset();
         Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Engine.DataPath);
         Scenes.RegisterAll();
-        if (prefsBeforeLoad != null) prefsBeforeLoad(Engine.DataPath);
+        if (beforeLoad != null) beforeLoad();
         Engine.LoadScene(scene.ToString());
-        Engine.Frame();
+    }
+
+    /// <summary>Starts at scene 0 (which keeps the globals and the ad services) and moves on to the given scene.</summary>
+    public static void StartFromPreAd(object scene)
+    {
+        Start(0);
+        Engine.LoadScene(scene.ToString());
+        Engine.Frames(2);
     }
 
     /// <summary>Taps the active object with that name, as the host's `tap` does.</summary>
@@ -36,4 +61,12 @@ public static class TestHost
     {
         return Engine.Drawn.Exists(r => r.Text != null && r.Text.Contains(text));
     }
+
+    /// <summary>True when the last frame drew an item of that kind with exactly that text.</summary>
+    public static bool Drew(string kind, string text)
+    {
+        return Engine.Drawn.Exists(r => r.Kind == kind && r.Text == text);
+    }
+
+    public static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
 }
