@@ -377,6 +377,8 @@ public class OptimizeScreen : MonoBehaviour {
 		GUIheight = height;
 		GUIwidth = width;
 		async.allowSceneActivation = true;
+		// The load is handed on: clear it so a later scene's optimizer can start its own.
+		async = null;
 	}
 	
 	public void OnGUI(){

@@ -73,7 +73,7 @@ public static class Program
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + a[0]); break;
         }
-        return !Engine.QuitRequested;
+        return true;   // Application.Quit is printed, as the engine stand-in records it; `quit` ends
     }
 
     /// <summary>Prints what the last frame drew.</summary>

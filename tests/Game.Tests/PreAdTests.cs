@@ -161,6 +161,32 @@ public class PreAdTests : IDisposable
 	}
 
 	[Fact]
+	public void PreAd_EscapeGoesOnThroughTheOptimizer_AndTheQuitControllerQuits()
+	{
+		TestHost.Start(0);
+		Assert.True(Until(() => TestHost.Drew("2 Button")));
+		Engine.Key(KeyCode.Escape);
+		Engine.Frames(3);
+		Assert.True(GameObject.Find("Loading Indicator").GetComponent<loadingActivityIndicator>().enabled);
+		Assert.True(Engine.QuitRequested);   // QuitButtonController: back in the ad scenes quits
+		Assert.True(Until(() => Application.loadedLevel == 1));   // the optimizer lets the loaded scene in
+		Assert.Empty(Engine.OpenedUrls);
+	}
+
+	[Fact]
+	public void PostAd_AfterAResumeItsLowerPartGoesOnAgain()
+	{
+		ToEntryPage();
+		Engine.LoadScene("0");   // the globals are kept: the scene shows the post-ad
+		Assert.True(Until(() => TestHost.Drew("postad_")));
+		Engine.Pause(true);
+		Engine.Pause(false);
+		Engine.Click("2 Button");
+		Assert.True(Until(() => Application.loadedLevel == 1));
+		Assert.False(Engine.QuitRequested);
+	}
+
+	[Fact]
 	public void ChangeLogo_SwapsTheLogosAfterItsTime()
 	{
 		TestHost.Start(0);
@@ -214,6 +240,20 @@ public class PreAdTests : IDisposable
 		Assert.Equal(new[] { width, height }, new[] { Screen.width, Screen.height });
 	}
 
+	[Fact]
+	public void Optimizer_TestSlowFlag_StartOptimizationLoadsTheSceneAgainAtTheLevelsResolution()
+	{
+		UseProxy(FreePort());
+		TestHost.Load(0);
+		OptimizeScreen optimizer = GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>();
+		optimizer.testSlowVersionLevel2 = true;   // a fast frame, but level 2's flag: 480x800 / 2.0
+		Engine.Frames(5);
+		Assert.Equal(new[] { 240, 400 }, new[] { Globals().newResolutionWidth, Globals().newResolutionHeight });
+		Assert.Equal(new[] { 240, 400 }, new[] { Screen.width, Screen.height });
+		Assert.NotSame(optimizer, GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>());
+		Assert.Equal(0, Application.loadedLevel);
+	}
+
 	// ---- 3. banners ----
 
 	[Fact]
@@ -245,6 +285,51 @@ public class PreAdTests : IDisposable
 	}
 
 	[Fact]
+	public void Banner_HiddenOnTheLevelsItIsNotShownOn()
+	{
+		ToEntryPage();
+		QualatraBanner banner = GameObject.Find("QualatraBanner").GetComponent<QualatraBanner>();
+		Assert.True(Until(() => banner.CheckAd() == "adOK"));
+		Engine.Frame();
+		Rect shown = Engine.Drawn.First(r => r.Kind == "Button" && r.Rect.width == Screen.width).Rect;  // its strip
+		Engine.LoadScene("0");
+		Engine.Frames(3);
+		Assert.DoesNotContain(Engine.Drawn, r => r.Rect.Equals(shown));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Banner_WpAdaptersReportTheirSdksAnswer(bool noFill)
+	{
+		TestHost.Start(0, () => Application.platform = RuntimePlatform.WP8Player);
+		AdmobAd.NoFill = Prime31.WinPhoneAdProxy.WinPhoneAd.NoFill = noFill;
+		try
+		{
+			QualatraAdMobWindowsPhoneAdapter admob = GameObject.Find("AdMobBanner WP").GetComponent<QualatraAdMobWindowsPhoneAdapter>();
+			QualatraWindowsPhoneAdapter windows = GameObject.Find("WindowsBanner WP").GetComponent<QualatraWindowsPhoneAdapter>();
+			admob.ShowAd();
+			windows.ShowAd();
+			Assert.Equal(new[] { "adNotOK", "adNotOK" }, new[] { admob.CheckAd(), windows.CheckAd() });
+			Engine.Frames(2);
+			string answer = noFill ? "error" : "adOK";
+			Assert.Equal(new[] { answer, answer }, new[] { admob.CheckAd(), windows.CheckAd() });
+		}
+		finally { AdmobAd.NoFill = Prime31.WinPhoneAdProxy.WinPhoneAd.NoFill = false; }
+	}
+
+	[Fact]
+	public void TestBanner_ClickOpensTheStore_ThenItRemovesItselfInTheAdScene()
+	{
+		TestHost.Load(0);
+		Engine.ClickAt(new Vector2(240, 795));   // screen point: the top edge
+		Engine.Frame();
+		Assert.Contains(Engine.OpenedUrls, u => u.StartsWith("market://details?id="));
+		Engine.Frame();
+		Assert.True(GameObject.Find("Qualatra Test Banner") == null);
+	}
+
+	[Fact]
 	public void Banner_Offline_ShowsHouseAd_ClickOpensStore()
 	{
 		ToEntryPage();
@@ -266,6 +351,26 @@ public class PreAdTests : IDisposable
 		Assert.True(Until(() => caller.answers.Count > 0, 1200));
 		Assert.Equal(new[] { true }, caller.answers);
 		Assert.True(Until(() => Asked("ad_network=qualatra")));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Video_ANetworkWithNoFillPassesToTheNext_NoneFillingAnswersFalse(bool adColonyNoFill)
+	{
+		server.VideoList = "vungle,adcolony";
+		Vungle.NoFill = true;
+		AdColony.NoFill = adColonyNoFill;
+		try
+		{
+			ToEntryPage();
+			VideoCaller caller = AskVideo();
+			Assert.True(Until(() => caller.answers.Count > 0, 1500));
+			Assert.Equal(new[] { !adColonyNoFill }, caller.answers);
+			Assert.Equal(!adColonyNoFill, Until(() => Asked("ad_network=adcolony"), 60));
+			Assert.False(Asked("ad_network=vungle"));
+		}
+		finally { Vungle.NoFill = AdColony.NoFill = false; }
 	}
 
 	[Theory]
@@ -353,7 +458,7 @@ public class PreAdTests : IDisposable
 	}
 
 	[Fact]
-	public void QuitMenu_ResumeOverlayAfterPause_AndEscapeOnThePreAdQuits()
+	public void QuitMenu_ResumeOverlayAfterPause()
 	{
 		ToEntryPage();
 		Engine.Key(KeyCode.Escape);   // the menu object is inactive until first opened
@@ -364,11 +469,6 @@ public class PreAdTests : IDisposable
 		Engine.Pause(false);
 		Engine.Frames(2);
 		Assert.True(TestHost.Drew(" "), "resume button");
-
-		TestHost.Start(0);
-		Engine.Key(KeyCode.Escape);
-		Engine.Frames(3);
-		Assert.True(Engine.QuitRequested);
 	}
 
 	[Fact]
