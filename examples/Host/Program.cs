@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -65,6 +66,7 @@ public static class Program
                 if (obj == null || other == null) { Console.WriteLine("no such objects"); break; }
                 Engine.Trigger(obj, other); Engine.Frame(); break;
             case "scene": Engine.LoadScene(rest); Engine.Frames(2); break;
+            case "set": Set(a); break;
             case "show": Show(); break;
             case "prefs":
                 if (a.Length > 2) { PlayerPrefs.SetInt(a[1], int.Parse(a[2])); PlayerPrefs.Save(); }
@@ -76,12 +78,40 @@ public static class Program
         return true;   // Application.Quit is printed, as the engine stand-in records it; `quit` ends
     }
 
+    /// <summary>
+    /// The Inspector's part: `set OBJECT COMPONENT FIELD VALUE` sets a public field of a component
+    /// on the active object of that name (which may hold spaces): enums by name, bool, numbers, text.
+    /// </summary>
+    static void Set(string[] a)
+    {
+        if (a.Length < 5) { Console.WriteLine("usage: set OBJECT COMPONENT FIELD VALUE"); return; }
+        string name = string.Join(" ", a, 1, a.Length - 4), component = a[a.Length - 3], field = a[a.Length - 2], value = a[a.Length - 1];
+        GameObject go = GameObject.Find(name);
+        if (go == null) { Console.WriteLine("no active object named " + name); return; }
+        Type type = new[] { typeof(socialNetworks).Assembly, typeof(GameObject).Assembly }.SelectMany(x => x.GetTypes())
+            .FirstOrDefault(t => t.Name == component && typeof(Component).IsAssignableFrom(t));
+        Component c = type == null ? null : go.GetComponent(type);
+        if (c == null) { Console.WriteLine(name + " has no component " + component); return; }
+        FieldInfo f = type.GetField(field, BindingFlags.Public | BindingFlags.Instance);
+        if (f == null) { Console.WriteLine(component + " has no public field " + field); return; }
+        try
+        {
+            f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
+            Console.WriteLine(name + ": " + component + "." + field + " = " + f.GetValue(c));
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException)
+        {
+            Console.WriteLine("can't set " + field + " (" + f.FieldType.Name + ") to " + value);
+        }
+    }
+
     /// <summary>Prints what the last frame drew.</summary>
     public static void Show()
     {
         Console.WriteLine("scene " + Application.loadedLevel + " " + Application.loadedLevelName + ", frame " + Time.frameCount);
-        foreach (GUIRecord r in Engine.Drawn.Where(r => !string.IsNullOrEmpty(r.Text)))
-            Console.WriteLine("  " + r.Kind + " [" + (int) r.Rect.x + "," + (int) r.Rect.y + " " + (int) r.Rect.width + "x" + (int) r.Rect.height + "] " + r.Text);
+        foreach (GUIRecord r in Engine.Drawn.Where(r => r.Kind == "Button" || !string.IsNullOrEmpty(r.Text)))
+            Console.WriteLine("  " + r.Kind + " [" + (int) r.Rect.x + "," + (int) r.Rect.y + " " + (int) r.Rect.width + "x" + (int) r.Rect.height + "] "
+                + (string.IsNullOrEmpty(r.Text) ? "(no text: an image or a bare area)" : r.Text));
         foreach (string m in ScoreFlash.Messages) Console.WriteLine("  ScoreFlash: " + m);
         foreach (string u in Engine.OpenedUrls) Console.WriteLine("  opened URL: " + u);
         Scenes.ShowBoard();

@@ -7,8 +7,8 @@ using UnityEngine;
 /// PostPreAdWindowsPhone on WP) with the global-variables prefab it instantiates, "About",
 /// "Optimize Screen Resolution" and the "Loading Indicator", and the services kept across scenes:
 /// video ads ("QualatraVideoAds" with its interstitial child), the banner manager with its five
-/// adapters, the WP AdMob adapter, quit controller and quit menu, the social networks menu, level
-/// logs, the test banner and the debug stream. Kept objects that came along from an earlier load
+/// adapters, the WP AdMob adapter, quit controller, the social networks menu, level logs and the
+/// debug stream. Kept objects that came along from an earlier load
 /// are not built twice. Blank textures stand for the art.
 /// </summary>
 public static partial class Scenes
@@ -82,30 +82,9 @@ public static partial class Scenes
             QuitButtonController qbc = quit.AddComponent<QuitButtonController>();
             qbc.nextLevel = 1;
         }
-        if (!PreAdKept("Quit Menu"))
-        {
-            // Hidden until the back key on the entry page opens it.
-            GameObject menu = new GameObject("Quit Menu");
-            quitMenu qm = menu.AddComponent<quitMenu>();
-            qm.imageBackground = new Texture2D(512, 256);
-            qm.imageBackgroundResume = new Texture2D(512, 256);
-            qm.Middle = true;
-            qm.imageSizePortrait = 0.9f;
-            qm.imageSizeLandscape = 0.9f;
-            qm.gotoQuitLevel = 0;
-            menu.SetActive(false);
-            Object.DontDestroyOnLoad(menu);
-        }
         if (!PreAdKept("Social Networks Menu")) Object.DontDestroyOnLoad(SocialMenu());
         if (!PreAdKept("Qualatra Level Logs")) new GameObject("Qualatra Level Logs").AddComponent<QualatraLevelLogs>();
         if (!PreAdKept("InMobi Test")) new GameObject("InMobi Test").AddComponent<JustTestInMobi>();
-
-        // Removes itself in the ad scenes (its own rule), so it only draws on the first frame here.
-        GameObject test = new GameObject("Qualatra Test Banner");
-        QualatraTestBanner tb = test.AddComponent<QualatraTestBanner>();
-        tb.houseAdBanner = new Texture2D(320, 50);
-        tb.MiddleTop = true;
-        tb.myGuiStyle = new GUIStyle();
 
         if (!PreAdKept("Debug Streamer"))
         {

@@ -5,7 +5,8 @@ using GalneNex;
 /// <summary>
 /// Scene 1 "Entry_Page": the entry page tool with its portrait and landscape prefabs (Start,
 /// Resume, Options, a URL button; the options set Sound, Music, Back), the music object, a touch
-/// controller with a URL button, the facebook icon, the social networks menu and the app spot icon.
+/// controller with a URL button, the facebook icon (left middle, clear of the page buttons and
+/// the bottom banners), the social networks menu, the hidden quit menu and the app spot icon.
 /// Camera: orthographic, size 5 at the origin, so a 480x800 screen shows x -3..3, y -5..5.
 /// </summary>
 public static partial class Scenes
@@ -19,7 +20,6 @@ public static partial class Scenes
         ept.portraitPrefab = EntryPagePrefab("ENTRY_PAGE_PORTRAIT", false);
         ept.landscapePrefab = EntryPagePrefab("ENTRY_PAGE_LANDSCAPE", true);
         ept.isPortraitMode = Screen.height >= Screen.width;
-        ept.drawWindow = false;
 
         GameObject music = new GameObject("Qualatra Music");
         AudioSource source = music.AddComponent<AudioSource>();
@@ -37,19 +37,31 @@ public static partial class Scenes
         GameObject fb = new GameObject("Facebook Link");
         facebookLink fl = fb.AddComponent<facebookLink>();
         fl.facebookIcon = new Texture2D(512, 512);
-        fl.LeftBottom = true;
+        fl.LeftMiddle = true;
         fl.marginOverall = 10;
         fl.iconSize = 80f;
         fl.myGuiStyle = new GUIStyle();
 
         if (GameObject.Find("Social Networks Menu") == null) SocialMenu();
 
-        // Shows only when the globals of scene 0 exist (Android, not premium).
+        // Hidden until the back key on this page opens it; its quit loads scene 0 (the post-ad).
+        GameObject menu = new GameObject("Quit Menu");
+        quitMenu qm = menu.AddComponent<quitMenu>();
+        qm.imageBackground = new Texture2D(512, 256);
+        qm.imageBackgroundResume = new Texture2D(512, 256);
+        qm.Middle = true;
+        qm.imageSizePortrait = 0.9f;
+        qm.imageSizeLandscape = 0.9f;
+        qm.gotoQuitLevel = 0;
+        menu.SetActive(false);
+
+        // Shows only when the globals of scene 0 exist (Android, not premium). Its size and
+        // margins count in pixels of the server's icon (114 px: about 80 px on a 480-wide screen).
         GameObject spot = new GameObject("AppSpot Android");
         appSpot ap = spot.AddComponent<appSpot>();
         ap.RightTop = true;
-        ap.marginOverall = 10;
-        ap.iconSize = 80f;
+        ap.marginOverall = 2;
+        ap.iconSize = 19f;
         ap.loadImage = new Texture2D(256, 256);
         ap.backgroundTexture = new Texture2D(256, 256);
         ap.myGuiStyle = new GUIStyle();

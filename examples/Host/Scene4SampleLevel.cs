@@ -13,7 +13,7 @@ public static partial class Scenes
 	/// drop into it; "Level Editor" (LevelEditor with one entry, group 1 level 1, whose piece is the
 	/// prefab registered under Resources "Levels/Sample Piece", and a LevelEditorHelper); "Exploding
 	/// Cube" (KCExplode and MeshExploder); "Create Objects"; "Back To Menu" (IconBackToMenu, home =
-	/// the level manager, 2); "example" (the two video-ad buttons); "TestValues" with the
+	/// the level manager, 2); "example" (the two video-ad buttons); the test banner; "TestValues" with the
 	/// level-completed prefab. Camera: orthographic, size 5 at the origin.
 	/// </summary>
 	static void BuildSampleLevel()
@@ -86,6 +86,14 @@ public static partial class Scenes
 		back.HomeLevelNumber = 2;
 
 		new GameObject("example").AddComponent<example>();
+
+		// Keeps itself across scenes from here (until an ad scene removes it); the middle of the
+		// screen is clear of this scene's buttons.
+		GameObject test = new GameObject("Qualatra Test Banner");
+		QualatraTestBanner tb = test.AddComponent<QualatraTestBanner>();
+		tb.houseAdBanner = new Texture2D(320, 50);
+		tb.Middle = true;
+		tb.myGuiStyle = new GUIStyle();
 
 		TestValues tv = new GameObject("TestValues").AddComponent<TestValues>();
 		tv.levelCompletedPrefab = LevelCompletedPrefab();

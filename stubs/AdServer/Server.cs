@@ -224,12 +224,25 @@ namespace AdServer
 			return crc ^ 0xFFFFFFFF;
 		}
 
-		/// <summary>Runs the server on the port given (default 8099) until killed.</summary>
+		/// <summary>
+		/// Runs the server until killed: [PORT] (default 8099) [--banners LIST] [--videos LIST]
+		/// (the lists unity_ad.pl and videoad_unity_*.pl answer; the built-in ones by default).
+		/// </summary>
 		public static int Main(string[] args)
 		{
-			int port = args.Length > 0 ? int.Parse(args[0]) : 8099;
-			Start(port);
+			int port = 8099;
+			string banners = null, videos = null;
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "--banners" && i + 1 < args.Length) banners = args[++i];
+				else if (args[i] == "--videos" && i + 1 < args.Length) videos = args[++i];
+				else port = int.Parse(args[i]);
+			}
+			Server s = Start(port);
+			s.BannerList = banners ?? s.BannerList;
+			s.VideoList = videos ?? s.VideoList;
 			Console.WriteLine("ad server listening on port " + port + "; point HTTP_PROXY at http://127.0.0.1:" + port);
+			Console.WriteLine("banner list: " + s.BannerList + "; video list: " + s.VideoList);
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
 		}

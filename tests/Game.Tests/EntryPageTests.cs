@@ -67,8 +67,8 @@ public class EntryPageTests
         TestHost.Start(1);
         TestHost.Tap("BUTTON_URL");
         TestHost.Tap("TOUCH_BUTTON_URL");
-        // The facebook icon: bottom left, 10 + 80 pixels of a 512 texture scaled to the screen.
-        Engine.ClickAt(new Vector2(40, 50));
+        // The facebook icon: left middle, clear of the bottom banners.
+        Engine.ClickAt(new Vector2(40, 400));
         Engine.Frames(2);
         Assert.Equal(new[] {
             "https://play.google.com/store/apps/developer?id=examplegamestudio",

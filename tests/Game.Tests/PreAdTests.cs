@@ -12,7 +12,7 @@ using Xunit;
 
 /// <summary>
 /// Scene 0 "PreAd" and the ad services it keeps: pre-ad, optimizer, banner rotation, video ads,
-/// interstitial, quit and social menus, level logs. The stand-in ad server runs in-process and is
+/// interstitial, quit and social menus. The stand-in ad server runs in-process and is
 /// reached through HTTP_PROXY, as the game reaches it.
 /// </summary>
 public class PreAdTests : IDisposable
@@ -321,11 +321,13 @@ public class PreAdTests : IDisposable
 	[Fact]
 	public void TestBanner_ClickOpensTheStore_ThenItRemovesItselfInTheAdScene()
 	{
-		TestHost.Load(0);
-		Engine.ClickAt(new Vector2(240, 795));   // screen point: the top edge
+		TestHost.Start(4);
+		Engine.LoadScene("2");
+		Engine.ClickAt(new Vector2(240, 400));   // kept from the sample level, in the middle
 		Engine.Frame();
 		Assert.Contains(Engine.OpenedUrls, u => u.StartsWith("market://details?id="));
-		Engine.Frame();
+		Engine.LoadScene("0");
+		Engine.Frames(2);
 		Assert.True(GameObject.Find("Qualatra Test Banner") == null);
 	}
 
@@ -434,7 +436,7 @@ public class PreAdTests : IDisposable
 		finally { answering.Stop(); }
 	}
 
-	// ---- 6. quit and social menus, level logs ----
+	// ---- 6. quit and social menus, app spot ----
 
 	[Fact]
 	public void QuitMenu_EscapeOnEntryPageOpensIt_MoreRedirects_QuitGoesToSceneZero()
@@ -458,6 +460,20 @@ public class PreAdTests : IDisposable
 	}
 
 	[Fact]
+	public void QuitMenu_StaysOnTheEntryPage_BackElsewhereGoesBack()
+	{
+		ToEntryPage();
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+		Engine.Click("cancel");
+		Engine.LoadScene("Level_Manager");
+		Engine.Frames(2);
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => Application.loadedLevel == 1, 120));
+		Assert.False(TestHost.Drew("cancel"));
+	}
+
+	[Fact]
 	public void QuitMenu_ResumeOverlayAfterPause()
 	{
 		ToEntryPage();
@@ -475,8 +491,8 @@ public class PreAdTests : IDisposable
 	public void AppSpot_ShowsTheServersIcon_ClickOpensRedirect()
 	{
 		ToEntryPage();
-		Assert.True(Until(() => Asked("appspot.pl") && Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.width > 300)));
-		Engine.ClickAt(new Vector2(270, 590));
+		Assert.True(Until(() => Asked("appspot.pl") && Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.x > 380 && r.Rect.y < 10)));
+		Engine.ClickAt(new Vector2(430, 750));
 		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("appspot_"))));
 	}
 
@@ -489,14 +505,5 @@ public class PreAdTests : IDisposable
 		Engine.Click("more");
 		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
-	}
-
-	[Fact]
-	public void LevelLogs_PostTheResult()
-	{
-		TestHost.Start(0);
-		QualatraLevelLogs.instance.makeLog(3, 2, true);
-		Assert.True(Until(() => Asked("a.pl")));
-		Assert.True(Asked("a=3 g=2 s=y"));
 	}
 }

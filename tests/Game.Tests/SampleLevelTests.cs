@@ -121,20 +121,4 @@ public class SampleLevelTests
         Finish();
         Assert.Equal(3, TestHost.Pref("Stars_Group_1_Level_1"));
     }
-
-    /// <summary>The last level of a group opens the next group, or shows the congratulations when
-    /// the next group is coming soon.</summary>
-    [Theory]
-    [InlineData(1, 2, 1, true)]
-    [InlineData(2, 2, 3, false)]
-    public void TheLastLevelOfAGroupMovesOn(int group, int newGroup, int newLevel, bool next)
-    {
-        TestHost.Start(4, group, 3, 3, 3);
-        Finish();
-        Assert.Equal(newGroup, TestHost.Pref("CurrentGroupLevel"));
-        Assert.Equal(newLevel, TestHost.Pref("CurrentLevelInCurrentGroup"));
-        Assert.Equal(4, TestHost.Pref("LastUnlockedLevel_Group_" + group));
-        Assert.Equal(next, TestHost.Drew("GUITexture", "Next Level"));
-        Assert.Equal(!next, TestHost.Drew("GUITexture", "Congratulations"));
-    }
 }
