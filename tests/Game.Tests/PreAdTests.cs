@@ -438,12 +438,18 @@ public class PreAdTests : IDisposable
 
 	// ---- 6. quit and social menus, app spot ----
 
-	[Fact]
-	public void QuitMenu_EscapeOnEntryPageOpensIt_MoreRedirects_QuitGoesToSceneZero()
+	/// <summary>The entry page with its quit menu opened by the back key (the menu object is inactive until then).</summary>
+	static void OpenQuitMenuOnEntryPage()
 	{
 		ToEntryPage();
 		Engine.Key(KeyCode.Escape);
 		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+	}
+
+	[Fact]
+	public void QuitMenu_EscapeOnEntryPageOpensIt_MoreRedirects_QuitGoesToSceneZero()
+	{
+		OpenQuitMenuOnEntryPage();
 		Engine.Click("more");
 		Assert.True(Until(() => Engine.OpenedUrls.Any(u => u.Contains("appquitmenu"))));
 		Assert.False(TestHost.Drew("cancel"));
@@ -462,9 +468,7 @@ public class PreAdTests : IDisposable
 	[Fact]
 	public void QuitMenu_StaysOnTheEntryPage_BackElsewhereGoesBack()
 	{
-		ToEntryPage();
-		Engine.Key(KeyCode.Escape);
-		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+		OpenQuitMenuOnEntryPage();
 		Engine.Click("cancel");
 		Engine.LoadScene("Level_Manager");
 		Engine.Frames(2);
@@ -476,9 +480,7 @@ public class PreAdTests : IDisposable
 	[Fact]
 	public void QuitMenu_ResumeOverlayAfterPause()
 	{
-		ToEntryPage();
-		Engine.Key(KeyCode.Escape);   // the menu object is inactive until first opened
-		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+		OpenQuitMenuOnEntryPage();
 		Engine.Click("cancel");
 		Engine.Frames(2);
 		Engine.Pause(true);
