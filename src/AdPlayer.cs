@@ -696,7 +696,7 @@ public class AdPlayer : MonoBehaviour
 						}
 						break;
 					case "admobinterstitial":
-						if(debugMessages){Debug.Log("VAD"+"*"+"adOrder[actualAd]: " + adOrder[actualAd] + " is the interstitial loaded: " + adMobInterstitial.IsLoaded());} // debug messages
+						if(debugMessages){Debug.Log("VAD"+"*"+"adOrder[actualAd]: " + adOrder[actualAd] + " is the interstitial loaded: " + (adMobInterstitial != null && adMobInterstitial.IsLoaded()));} // debug messages
 						if(AdmobActive){ // if active
 							if (adMobInterstitial.IsLoaded() || adStarted) { // check if results are available
 								foundAdd = true;
@@ -729,9 +729,11 @@ public class AdPlayer : MonoBehaviour
 						break;
 					case "qualatrainterstitial":
 						if(debugMessages){Debug.Log("VAD"+"*"+"adOrder[actualAd]: " + adOrder[actualAd] + " is ready with file: " + GetComponentInChildren<qualatraInterstitial>().isReady);} // debug messages
-						if(QualatraInterstitialActive && GetComponentInChildren<qualatraInterstitial>().isReady != string.Empty){ // if active
+						// While it is on screen (adStarted) the walk stops here: the interstitial
+						// settles itself when it closes or the app resumes.
+						if(QualatraInterstitialActive && (GetComponentInChildren<qualatraInterstitial>().isReady != string.Empty || adStarted)){ // if active
 							foundAdd = true;
-							QualatraInterstitial();
+							if(!adStarted){QualatraInterstitial();}
 						} else {
 							actualAd++;
 						}
@@ -827,7 +829,7 @@ public class AdPlayer : MonoBehaviour
 	}
 
 	public void QualatraInterstitial(){
-		if (QualatraInterstitialActive && !adSeen && KCNetwork.KCOnline()){
+		if (QualatraInterstitialActive && !adSeen && (adStarted || KCNetwork.KCOnline())){
 			// Unlike the video networks this draws no black background and hides the progress
 			// dialog, since the interstitial is drawn in-game. The quit controller is hidden while
 			// it shows.

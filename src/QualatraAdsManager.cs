@@ -408,16 +408,15 @@ public class QualatraAdsManager : MonoBehaviour
 							break;
 						}
 
-						// Starts a 5 second grace period the first time a provider reports no ad.
-						// It is set from real time but compared against Time.time below, so the
-						// two clocks must stay close.
+						// Starts a 5 second grace period (real time) the first time a provider
+						// reports no ad.
 						if (adCheckResult == "adNotOK" && giveTheAdSomeTime == 0)
 						{
 							giveTheAdSomeTime = Time.realtimeSinceStartup + 5;
 						}
 						// Empty results come from providers with no adapter, so they are skipped
 						// at once.
-						if ((adCheckResult == "adNotOK" && giveTheAdSomeTime < Time.time) || adCheckResult == "OSnotSupported" || adCheckResult == "error" || adCheckResult == string.Empty)
+						if ((adCheckResult == "adNotOK" && giveTheAdSomeTime < Time.realtimeSinceStartup) || adCheckResult == "OSnotSupported" || adCheckResult == "error" || adCheckResult == string.Empty)
 						{
 							giveTheAdSomeTime = 0;
 							// At the end of the list the whole list is fetched again and rotation

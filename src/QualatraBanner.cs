@@ -172,7 +172,7 @@ public class QualatraBanner : MonoBehaviour
 				DebugStreamer.messages.Add ("KcBanner---t create banner - i have connection");
 			}
 			myPictureName = myWeb.filename;
-			tempImage = new Texture2D (320, 50, TextureFormat.ARGB32, false);
+			Destroy (tempImage);
 			tempImage = myWeb.imageResult;
 			tempImage.wrapMode = TextureWrapMode.Clamp;
 			tempImage.Apply ();

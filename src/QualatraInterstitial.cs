@@ -89,6 +89,12 @@ public class qualatraInterstitial : MonoBehaviour {
 			string myNewURL = myWeb.textResult;
 			
 			string[] splitArray = myNewURL.Split(new char[] { '§' });
+			if(splitArray.Length < 5)
+			{
+				// no ad in the reply (empty or an error text)
+				myWeb.destroyInstance();
+				yield break;
+			}
 			string filename = splitArray[0];
 			string portrait = splitArray[2];
 			string landscape = splitArray[4];
@@ -122,10 +128,14 @@ public class qualatraInterstitial : MonoBehaviour {
 					// CHECK IF Resulted or Timed Out
 					if (myWeb2.error==null)
 					{
-						// Write into Storage
-						FileStream fs = File.OpenWrite(Path.Combine(Application.persistentDataPath, filename + "_landscape.jpg"));
-						fs.Write(myWeb2.bytesResult,0,myWeb2.bytesResult.Length);
-						fs.Close();
+						// Write into Storage; a failed write leaves no partial file
+						try
+						{
+							File.WriteAllBytes(myPath, myWeb2.bytesResult);
+						} catch(IOException)
+						{
+							File.Delete(myPath);
+						}
 												
 						// Signal Interstitial is Ready
 						isReady = filename;
@@ -175,10 +185,14 @@ public class qualatraInterstitial : MonoBehaviour {
 					// CHECK IF Resulted or Timed Out
 					if (myWeb2.error==null)
 					{
-						// Write into Storage
-						FileStream fs = File.OpenWrite(Path.Combine(Application.persistentDataPath, filename + ".jpg"));
-						fs.Write(myWeb2.bytesResult,0,myWeb2.bytesResult.Length);
-						fs.Close();
+						// Write into Storage; a failed write leaves no partial file
+						try
+						{
+							File.WriteAllBytes(myPath, myWeb2.bytesResult);
+						} catch(IOException)
+						{
+							File.Delete(myPath);
+						}
 												
 						// Signal Interstitial is Ready
 						isReady = filename;
@@ -249,10 +263,11 @@ public class qualatraInterstitial : MonoBehaviour {
 			
 			// ONLY ONE OBJECT!!!
 			Object[] objs = FindObjectsOfType(GetType());
-			if (objs.Length >= 2)
+			if (System.Array.Exists(objs, o => o != this && ((qualatraInterstitial)o).started))
 			{
-				// if there are two or more... remove the additonal ones
+				// if there are two or more... remove the additonal ones (the one already started stays)
 				Destroy(gameObject);
+				return;
 			}
 			
 			// ADD HERE PLATFORM/CUSTOMER DEPENDANT URL Strings
@@ -315,7 +330,7 @@ public class qualatraInterstitial : MonoBehaviour {
 			float iHeigth = 0f;
 			float iWidth = 0f;
 		
-			if((Screen.orientation == ScreenOrientation.AutoRotation || Screen.orientation==ScreenOrientation.Unknown) && Screen.width>Screen.height || (Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation==ScreenOrientation.Landscape || Screen.orientation==ScreenOrientation.LandscapeRight))
+			if(((Screen.orientation == ScreenOrientation.AutoRotation || Screen.orientation==ScreenOrientation.Unknown) && Screen.width>Screen.height || (Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation==ScreenOrientation.Landscape || Screen.orientation==ScreenOrientation.LandscapeRight)) && ImageLandscape != null || ImagePortrait == null)
 			{
 				iHeigth = ImageLandscape.height;
 				iWidth = ImageLandscape.width;
@@ -367,7 +382,7 @@ public class qualatraInterstitial : MonoBehaviour {
 			Rect myRect = new Rect(Screen.width/2f-(Screen.width/sizeInterstitial/2)+((Screen.width/sizeInterstitial/2)/100*10), Screen.height/2f-(Screen.height/sizeInterstitial/2)+((Screen.height/sizeInterstitial/2)/100*10), (Screen.width/sizeInterstitial)-((Screen.width/sizeInterstitial)/100*10), (Screen.height/sizeInterstitial)-((Screen.height/sizeInterstitial)/100*10));
 			
 			// LANDSCAPE triggered?
-			if((Screen.orientation == ScreenOrientation.AutoRotation || Screen.orientation==ScreenOrientation.Unknown) && Screen.width>Screen.height || (Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation==ScreenOrientation.Landscape || Screen.orientation==ScreenOrientation.LandscapeRight))
+			if(((Screen.orientation == ScreenOrientation.AutoRotation || Screen.orientation==ScreenOrientation.Unknown) && Screen.width>Screen.height || (Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation==ScreenOrientation.Landscape || Screen.orientation==ScreenOrientation.LandscapeRight)) && ImageLandscape != null || ImagePortrait == null)
 			{
 				GUI.DrawTexture(myRect, ImageLandscape, ScaleMode.ScaleToFit, false);
 			} else // PORTRAIT!!!

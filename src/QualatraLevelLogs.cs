@@ -10,9 +10,12 @@ public class QualatraLevelLogs : MonoBehaviour
 	
 	void Awake()
 	{
-		// The first instance stays in instance. Later copies are not destroyed here, and their
-		// Start still marks them persistent.
-		if(null != instance) return;
+		// The first instance stays in instance; a later copy (the scene loaded again) destroys itself.
+		if(null != instance)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		
 		instance = this;
 	}

@@ -508,4 +508,76 @@ public class PreAdTests : IDisposable
 		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
 	}
+
+	// ---- 7. ad sequencer, banner grace and interstitial: issue 17 ----
+
+	/// <summary>The entry page, the server's interstitial loaded, then (after beforeAsk) shown for a video request and taking input.</summary>
+	VideoCaller ShowInterstitial(string videoList, Action beforeAsk = null)
+	{
+		server.VideoList = videoList;
+		ToEntryPage();
+		Assert.True(Until(() => Directory.GetFiles(Application.persistentDataPath, "interstitial_*.jpg").Length > 0));
+		if (beforeAsk != null) beforeAsk();
+		VideoCaller caller = AskVideo();
+		Assert.True(Until(() => Engine.Drawn.Any(r => r.Kind == "Box")), "interstitial shown");
+		Engine.Wait(2f); // the image zooms in before it takes input
+		return caller;
+	}
+
+	[Fact]
+	public void Interstitial_AppResumedWhileShown_ItIsSettledOnce_NotTheNextNetwork()
+	{
+		VideoCaller caller = ShowInterstitial("qualatrainterstitial,vungle");
+		Engine.Pause(true);   // e.g. its page opened in the browser, then back
+		Engine.Pause(false);
+		Assert.True(Until(() => Asked("ad_network=qualatrainterstitial")));
+		Assert.Equal(new[] { true }, caller.answers);
+		Assert.False(Asked("ad_network=vungle"));
+	}
+
+	[Fact]
+	public void Interstitial_DeviceTurnedAfterItsPortraitImageLoaded_ShowsAndCloses()
+	{
+		VideoCaller caller = ShowInterstitial("qualatrainterstitial", () => Engine.SetScreen(800, 480));
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => caller.answers.Count > 0, 60));
+		Assert.Equal(new[] { true }, caller.answers);
+	}
+
+	[Fact]
+	public void Interstitial_ClosedAfterTheNetworkDropped_TellsTheCaller()
+	{
+		VideoCaller caller = ShowInterstitial("qualatrainterstitial");
+		UseProxy(FreePort());   // the network is gone: its page's redirect fails
+		Engine.ClickAt(new Vector2(100, 300));
+		Assert.True(Until(() => !KCNetwork.KCOnline(), 120));
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => caller.answers.Count > 0, 60));
+		Assert.Equal(new[] { true }, caller.answers);
+	}
+
+	[Fact]
+	public void Video_DebugMessagesWithAdMobOff_TheWalkPassesTheAdMobEntry()
+	{
+		server.VideoList = "admobinterstitial,vungle";
+		TestHost.Load(0);
+		AdPlayer player = GameObject.Find("QualatraVideoAds").GetComponent<AdPlayer>();
+		player.debugMessages = true;
+		player.AdmobActive = false;   // the Inspector's settings, before its Start: no AdMob interstitial is made
+		Assert.True(Until(() => TestHost.Drew("2 Button")));
+		Engine.Click("2 Button");
+		Assert.True(Until(() => Application.loadedLevel == 1));
+		VideoCaller caller = AskVideo();
+		Assert.True(Until(() => caller.answers.Count > 0, 1200));
+		Assert.Equal(new[] { true }, caller.answers);
+	}
+
+	[Fact]
+	public void Banner_NoAdGraceIsFiveSeconds_AlsoWhileGameTimeStands()
+	{
+		server.BannerList = "a=5&b=2";   // the iAd banner has no ad here: after the grace the Qualatra banner
+		ToEntryPage();
+		Time.timeScale = 0;   // the game paused
+		Assert.True(Until(() => Asked("houseads.pl"), 420));
+	}
 }
