@@ -38,6 +38,7 @@ public class CallJavaBridge : MonoBehaviour
 	private bool dieApp = false;
 	private bool StopShowingPread = false;
 	private bool preadAlreadyShown = false;
+	private bool redirectRequested = false;
 	public bool useOptimizer = true;
 	
 	private int waitFrames = 0;
@@ -60,6 +61,8 @@ public class CallJavaBridge : MonoBehaviour
 		Object[] instances = FindObjectsOfType(GetType());
 		if (instances.Length >= 2) {
 			Destroy(gameObject);
+			this.enabled = false;
+			return ;
 		}
 	
 		form = new WWWForm();
@@ -138,14 +141,19 @@ public class CallJavaBridge : MonoBehaviour
 		myRedirectURL = myRedirectURL.Replace("??????",myAppName);
 		GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_name = myAppName;
 		
+		string ownApps = string.Empty;
+		string userParams = string.Empty;
+		if (Application.platform == RuntimePlatform.Android)
+		{
 			AndroidJavaClass _javaClass = new AndroidJavaClass("com.elbera.marketing.GooglePlayServices");
 			_javaClass.CallStatic("run");
 			
 			System.IntPtr value = getOwnApps();
-			string ownApps = Marshal.PtrToStringAnsi(value);
+			ownApps = Marshal.PtrToStringAnsi(value);
 			
 			System.IntPtr value2 = getUserParams();
-			string userParams = Marshal.PtrToStringAnsi(value2);
+			userParams = Marshal.PtrToStringAnsi(value2);
+		}
 			userParams = "&"  + userParams;
 			
 			myQuery = "own_apps=" + ownApps + "&app_ver=" + myBundleIdentifierAndroid + "&app_name=" + myAppName + userParams;
@@ -169,9 +177,14 @@ public class CallJavaBridge : MonoBehaviour
 		}
 		
 		
+	string gps_id = string.Empty;
+	bool gps_limit = false;
+	if (Application.platform == RuntimePlatform.Android)
+	{
 	AndroidJavaClass _javaClass = new AndroidJavaClass("com.elbera.marketing.GooglePlayServices");
-	string gps_id = _javaClass.CallStatic<string>("getAdId");
-	bool gps_limit = _javaClass.CallStatic<bool>("getAdLimitTracking");	
+	gps_id = _javaClass.CallStatic<string>("getAdId");
+	gps_limit = _javaClass.CallStatic<bool>("getAdLimitTracking");	
+	}
 	
 	if (gps_limit == true)
 	{
@@ -359,6 +372,11 @@ if (preAdImage)
 		
 	IEnumerator getRedirect(string url,string query)
 	{
+		if (redirectRequested == true)
+		{
+			yield break;
+		}
+		redirectRequested = true;
 		query = query.Replace("_landscape","");
 		
 		url = url + "?" + query;
@@ -402,6 +420,7 @@ if (preAdImage)
 	void OnApplicationPause(bool isPaused) {
 		if (isPaused == false) {
 			prePostAd = "pread";
+			redirectRequested = false;
 		}
     }
 

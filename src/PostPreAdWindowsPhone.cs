@@ -62,6 +62,7 @@ public class PostPreAdWindowsPhone : MonoBehaviour
 		Object[] instances = FindObjectsOfType(GetType());
 		if (instances.Length >= 2) {
 			Destroy(gameObject);
+			return ;
 		}
 	
 		form = new WWWForm();
@@ -146,7 +147,7 @@ public class PostPreAdWindowsPhone : MonoBehaviour
 		string myDeviceType = Regex.Replace(SystemInfo.deviceType.ToString(),"[^a-zA-Z0-9\\.]+","");
 		string myOperatingSystem = Regex.Replace(SystemInfo.operatingSystem,"[^a-zA-Z0-9\\.]+","");
 		
-		string userParams = "&build_fingerprint=device:" + myDeviceName + ".model:" + myDeviceModel + ".type:" + myDeviceType + "&build_model=" + myDeviceName + "&build_brand=" + myDeviceName + "&app_code=" + myBundleVersionCode+ "&user_id="+ SystemInfo.deviceUniqueIdentifier + "&sysos=" + myOperatingSystem;
+		string userParams = "&build_fingerprint=device:" + myDeviceName + ".model:" + myDeviceModel + ".type:" + myDeviceType + "&build_model=" + myDeviceModel + "&build_brand=" + myDeviceName + "&app_code=" + myBundleVersionCode+ "&user_id="+ SystemInfo.deviceUniqueIdentifier + "&sysos=" + myOperatingSystem;
 		
 		myQuery = "own_apps=" + myBundleIdentifier + "&app_ver=" + myAppVersion + "&app_name=" + myAppName + "&app_id=" + myBundleIdentifier + "&app_la=" + Application.systemLanguage + userParams;
 	

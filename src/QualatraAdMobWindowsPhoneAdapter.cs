@@ -28,6 +28,7 @@ public class QualatraAdMobWindowsPhoneAdapter : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
+		this.OnDisable();
 		AdmobAdAgent.OnReceiveAd += new AdmobAdAgent.OnReceiveAd_Delegate(this.OnReceiveAd);
 		AdmobAdAgent.OnFailedToReceiveAd += new AdmobAdAgent.OnFailedToReceiveAd_Delegate(this.OnFailedToReceiveAd);
 		AdmobAdAgent.OnPresentScreen += new AdmobAdAgent.OnPresentScreen_Delegate(this.OnPresentScreen);

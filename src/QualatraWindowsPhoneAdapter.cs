@@ -131,9 +131,8 @@ public class QualatraWindowsPhoneAdapter : MonoBehaviour
 		error = false;
 		if (_bannerCreated)
 		{
-			// The flag is left true after removal, so a later RefreshAd refreshes instead of
-			// creating a new banner.
 			WinPhoneAd.removeAd ();
+			_bannerCreated = false;
 		}
 	}
 	

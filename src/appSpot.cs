@@ -222,7 +222,7 @@ public class appSpot : MonoBehaviour  {
 			
 			myPictureName = myWeb.filename;
 			
-			tempImage = new Texture2D(128,128, TextureFormat.RGBA32, false);
+			Destroy(tempImage);
 			tempImage = myWeb.imageResult;
 			tempImage.wrapMode = TextureWrapMode.Clamp;
 			tempImage.Apply();
@@ -409,15 +409,13 @@ public class appSpot : MonoBehaviour  {
 				GUI.matrix = tmpMatrix;					
 			}
 
-			if(!loading && (timerForReload + waitTimeNextReload) < Time.realtimeSinceStartup){
+		}
+		
+		if(appSpotActive && !loading && (timerForReload + waitTimeNextReload) < Time.realtimeSinceStartup){
 				
-				
-				
-				timerForReload = Time.realtimeSinceStartup;
-				StartCoroutine(createIcon());		
+			timerForReload = Time.realtimeSinceStartup;
+			StartCoroutine(createIcon());		
 								
-			}
-			
 		}
 		
 			
@@ -539,7 +537,9 @@ public class appSpot : MonoBehaviour  {
 		
 			Application.OpenURL(myNewURL.ToString().Replace("/?", "?"));
 
-        }
+        }else{
+			loading = false;
+		}
 
 		
 		myWeb.destroyInstance();

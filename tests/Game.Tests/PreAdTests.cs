@@ -508,4 +508,19 @@ public class PreAdTests : IDisposable
 		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
 	}
+
+	// issue 17 part B
+
+	[Fact]
+	public void AppSpot_AFailedRedirectTakesTheSpinnerAway()
+	{
+		ToEntryPage();
+		Assert.True(Until(() => Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.x > 380 && r.Rect.y < 10)));
+		UseProxy(FreePort());   // the redirect finds no server
+		Engine.ClickAt(new Vector2(430, 750));
+		Func<bool> spinner = () => Engine.Drawn.Any(r => r.Kind == "Texture" && r.Rect.center.Equals(new Vector2(240, 400)));
+		Assert.True(Until(spinner, 5));
+		Assert.True(Until(() => !spinner()));
+		Assert.Empty(Engine.OpenedUrls);
+	}
 }
