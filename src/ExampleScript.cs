@@ -77,7 +77,7 @@ public class ExampleScript : MonoBehaviour {
 		if(currentLevel < levelsCount && lastUnlocked == currentLevel)
 		{
 			LevelManager.UnlockNextLevelInGroup(currentGroup, (currentLevel + 1));
-			LevelManager.SetCurrentLevelInCurrentGroup(LevelManager.GetCurrentLevelInCurrentGroup()+1);
+			LevelManager.SetCurrentLevelInCurrentGroup(currentLevel + 1);
 			if(showNextLevelButton) nextlevel.SetActive(true);
 		}
 		//continoues for next group
@@ -104,7 +104,7 @@ public class ExampleScript : MonoBehaviour {
 		else
 		{
 			// Replaying an earlier level only advances the current level.
-			LevelManager.SetCurrentLevelInCurrentGroup(LevelManager.GetCurrentLevelInCurrentGroup()+1);
+			LevelManager.SetCurrentLevelInCurrentGroup(currentLevel + 1);
 			if(showNextLevelButton) nextlevel.SetActive(true);
 		}
 

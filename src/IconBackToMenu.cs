@@ -35,6 +35,7 @@ public class IconBackToMenu: MonoBehaviour {
 		sWidth = Screen.width;
 		halfwidth = (Screen.width / 2)-10;
 		guiRatio = sWidth/1920f;
+		GUIsF = new Vector3(guiRatio,guiRatio,1f);
 		
 		yFactor = yFactor_Android;
 		xFactor = xFactor_Android;

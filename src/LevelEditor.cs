@@ -41,7 +41,8 @@ public class LevelEditor : MonoBehaviour {
 				if (_subLevel.PreFabPath != null)
 					path = _subLevel.PreFabPath;
 				// Makes the path relative to Resources with no extension, e.g.
-				// "Assets/Resources/Levels/A.prefab" becomes "Levels/A".
+				// "Assets/Resources/Levels/A.prefab" becomes "Levels/A". A path without it is skipped.
+				if (path.IndexOf("Resources") < 0) continue;
 				_Path = path.Substring(path.IndexOf("Resources"));
 				_Path = _Path.Replace("Resources/", string.Empty);
 				_Path = _Path.Replace(".prefab", string.Empty);
@@ -58,13 +59,13 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Removes the last placed piece and rebuilds from the current group and level.
+	/// Removes the built level (its root with every piece) and rebuilds from the current group and level.
 	/// </summary>
 	public void QualatraChangeLevel()
 	{
 		if(CreatedLevel != null)
 		{
-			Destroy(CreatedLevel);
+			Destroy(CreatedLevel.transform.parent.gameObject);
 		}
 		Start();
 	}

@@ -133,7 +133,7 @@ public class quitMenu : MonoBehaviour {
 	//**********************************************
 	//	OnApplicationPause.
 	//**********************************************
-	public void OnApplicationPause(){
+	public void OnApplicationPause(bool pauseStatus){
 
 		bool socialNetworksOn = false;
 
@@ -142,7 +142,7 @@ public class quitMenu : MonoBehaviour {
 			socialNetworksOn = GameObject.Find ("Social Networks Menu").GetComponent<socialNetworks> ().socialActive;
 		}
 
-		if (!(socialNetworksOn) && (!quitActive)) {
+		if (pauseStatus && !(socialNetworksOn) && (!quitActive)) {
 
 			resumeActive = true;
 			
@@ -177,7 +177,7 @@ public class quitMenu : MonoBehaviour {
 			myContainer.AddComponent<BoxCollider>();
 			
 			myContainer.transform.position = m_Camera.transform.position;
-			myContainer.transform.position -= new Vector3(m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f);
+			myContainer.transform.position += m_Camera.transform.rotation * Vector3.forward * (m_Camera.nearClipPlane + raybanDistance);
 			
 		}
 	}
@@ -276,7 +276,7 @@ public class quitMenu : MonoBehaviour {
 			
 			GUI.color = new Color(1f, 1f, 1f, 0.7f);	
 
-				if (Time.timeScale > 0) {
+				if (Time.timeScale > 0 && setTimeFreeze) {
 					savedTimeScale = Time.timeScale; 
 					if (setTimeFreeze) {
 						Time.timeScale = 0;

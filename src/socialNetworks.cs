@@ -154,7 +154,7 @@ public class socialNetworks : MonoBehaviour {
 		myContainer.AddComponent<BoxCollider>();
 	
 		myContainer.transform.position = m_Camera.transform.position;
-		myContainer.transform.position -= new Vector3(m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f);		
+		myContainer.transform.position += m_Camera.transform.rotation * Vector3.forward * (m_Camera.nearClipPlane + raybanDistance);		
 	}
 		
 		

@@ -3010,7 +3010,7 @@ namespace TetrisColor
         /// The order matters. The special-item checks queue and recolour cells before the line
         /// scans, so cells recoloured by a random-colour item can already form a line in this same
         /// pass. Deletion comes next and SaveGrid last, so the save never contains items cleared
-        /// here.
+        /// here. A game over keeps the level layout that SetGameOver saved.
         /// </summary>
         public void CheckGrid() {
             CheckGridTnts();
@@ -3025,7 +3025,9 @@ namespace TetrisColor
             //NOTE: Check new deletes
             CheckGridDeleteItems();
             //NOTE: save current grid
-            SaveGrid();
+            if (state != STATE.GameOver) {
+                SaveGrid();
+            }
         }
 
         /// <summary>

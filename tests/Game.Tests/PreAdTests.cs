@@ -508,4 +508,49 @@ public class PreAdTests : IDisposable
 		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
 	}
+
+	// issue 18 part C
+
+	[Fact]
+	public void QuitMenu_NoResumeOverlayWhenTheAppComesBackUnpaused()
+	{
+		OpenQuitMenuOnEntryPage();
+		Engine.Click("cancel");
+		Engine.Frames(2);
+		Engine.Pause(false);
+		Engine.Frames(2);
+		Assert.False(TestHost.Drew("Button", " "), "resume button");
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void QuitMenu_ResumeOverlayClosesWithoutTimeFreeze()
+	{
+		OpenQuitMenuOnEntryPage();
+		Engine.Click("cancel");
+		Engine.Frames(2);
+		GameObject.Find("Quit Menu").GetComponent<quitMenu>().timeFreeze = false;
+		Engine.Pause(true);
+		Engine.Pause(false);
+		Engine.Frames(2);
+		Assert.True(TestHost.Drew("Button", " "), "resume button");
+		Engine.Click(" ");
+		Engine.Frames(2);
+		Assert.False(TestHost.Drew("Button", " "));
+	}
+
+	[Fact]
+	public void SocialMenu_RayBanColliderStandsInFrontOfTheCamera()
+	{
+		TestHost.Start(1);
+		socialNetworks menu = GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>();
+		menu.rayban = true;
+		menu.raybanDistance = 2f;
+		menu.socialActive = true;
+		Engine.Frame();
+		Vector3 p = GameObject.Find("RayBan Object (Social Network)").transform.position;
+		Assert.Equal(0f, p.x, 3);
+		Assert.Equal(0f, p.y, 3);
+		Assert.Equal(-10f + Camera.main.nearClipPlane + 2f, p.z, 3);
+	}
 }

@@ -121,4 +121,29 @@ public class SampleLevelTests
         Finish();
         Assert.Equal(3, TestHost.Pref("Stars_Group_1_Level_1"));
     }
+
+    // issue 18 part C
+
+    [Fact]
+    public void ASecondObjectInTheTriggerSkipsNoLevel()
+    {
+        TestHost.Start(4, 1, 1, 3);
+        Finish();
+        Engine.Trigger(GameObject.Find("Finish"), GameObject.CreatePrimitive(PrimitiveType.Sphere));
+        Engine.Frame();
+        Assert.Equal(2, TestHost.Pref("CurrentLevelInCurrentGroup"));
+    }
+
+    [Fact]
+    public void ChangingTheLevelRemovesEveryPieceOfTheOldOne()
+    {
+        TestHost.Load(4);
+        GameObject editor = GameObject.Find("Level Editor");
+        List<SubLevelEditor> pieces = editor.GetComponent<LevelEditor>().LevelData[0].Details;
+        pieces.Add(pieces[0]);
+        Engine.Frame();
+        editor.SendMessage("QualatraChangeLevel");
+        Engine.Frame();
+        Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "Sample Piece(Clone)").Length);
+    }
 }
