@@ -342,10 +342,13 @@ public class OptimizeScreen : MonoBehaviour {
 					async = Application.LoadLevelAsync(Application.loadedLevelName);
 				}
 			}
-			async.allowSceneActivation = false;
+			// No operation when another load was already running: that load is not held back.
+			if(async != null){
+				async.allowSceneActivation = false;
+			}
 		}
 		// Yielding a bool only waits one frame; it does not wait for the load to finish.
-		yield return async.isDone;
+		yield return async == null || async.isDone;
 		if( GameObject.Find("_KC Global Variable - do not destroy") != null){ 
 			if(doNotSave == false){
 				GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().newResolutionWidth = width;
@@ -376,7 +379,9 @@ public class OptimizeScreen : MonoBehaviour {
 		// Screen.
 		GUIheight = height;
 		GUIwidth = width;
-		async.allowSceneActivation = true;
+		if(async != null){
+			async.allowSceneActivation = true;
+		}
 		// The load is handed on: clear it so a later scene's optimizer can start its own.
 		async = null;
 	}

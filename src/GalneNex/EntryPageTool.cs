@@ -56,10 +56,10 @@ public class EntryPageTool : MonoBehaviour
 	void Update()
 	{
 
-	   timeleft -= Time.deltaTime; 
+	   timeleft -= Time.unscaledDeltaTime; 
 	   // Adds one instantaneous frame rate per frame, scaled by timeScale; with timeScale 0 the
 	   // sum stays at 0.
-	   accum += Time.timeScale/Time.deltaTime; 
+	   accum += Time.timeScale/Time.unscaledDeltaTime; 
 	   ++frames;
         
 	   // Interval ended - update GUI text and start new interval 
@@ -98,13 +98,13 @@ public class EntryPageTool : MonoBehaviour
 		// Only the button for the other orientation is drawn, so a click always switches modes.
 		if(!isPortraitMode && GUILayout.Button("Portrait", GUILayout.Width(200),  GUILayout.Height(55)))
 		{
-			InitPortrait();
 			isPortraitMode = true;
+			InitPortrait();
 		}
 		else if(isPortraitMode && GUILayout.Button("Landscape", GUILayout.Width(200),  GUILayout.Height(55)))
 		{
-			InitLandscape();
 			isPortraitMode = false;
+			InitLandscape();
 		}
 		
 		
@@ -192,9 +192,8 @@ public class EntryPageTool : MonoBehaviour
 
 		if(forceLoadScene)
 		{
-			// There is no return after the forced load, so the search below still runs in the same
-			// call.
 			Application.LoadLevel(sceneName);
+			return;
 		}
 
 			bool found = false;

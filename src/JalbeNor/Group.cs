@@ -55,7 +55,7 @@ namespace JalbeNor
 			
 			// Runs once from Start, so the lock is only hidden if its renderer was enabled at that
 			// moment.
-			if(isUnlocked && childLock.renderer.enabled)
+			if(isUnlocked && !isComingSoon && childLock.renderer.enabled)
 			{
 				childLock.renderer.enabled = false;
 				

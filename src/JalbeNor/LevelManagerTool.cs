@@ -50,10 +50,10 @@ namespace JalbeNor
 		void Update()
 		{
 			//just to measure FPS
-			timeleft -= Time.deltaTime;
+			timeleft -= Time.unscaledDeltaTime;
 			// Adds this frame's rate, scaled by timeScale so a paused game reads zero; the mean
 			// over the interval smooths spikes.
-			accum += Time.timeScale / Time.deltaTime;
+			accum += Time.timeScale / Time.unscaledDeltaTime;
 			++frames;
 			
 			if( timeleft <= 0.0f )

@@ -313,10 +313,13 @@ public class QuitButtonController : MonoBehaviour
 		   }
 		} else if(Application.loadedLevelName == "Entry_Page") {
 		   if(printDebug==true) Debug.Log("Scenes Entry_Page -> Start QuitMenu");
-		   // GameObject.Find only finds active objects, so this only reaches a quit menu that is
-		   // already active.
-		   if(GameObject.Find("Quit Menu")) {
-		     GameObject.Find("Quit Menu").gameObject.SetActive(true);	
+		   // The menu waits inactive in the scene, which GameObject.Find does not see.
+		   foreach(GameObject obj in Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[]) {
+		     if("Quit Menu" == obj.name) {
+		       PlayerPrefs.SetInt("FromEnrty",1);
+		       obj.SetActive(true);
+		       obj.GetComponent<quitMenu>().quitActive= true;
+		     }
 		   }
 		} else if(Application.loadedLevelName != "Level_Manager" && Application.loadedLevelName != "Entry_Page" && Application.loadedLevelName != "PreAd" && Application.loadedLevelName != "PrePostAd" && Application.loadedLevelName != "PreAdPostAd") {
 		   if(printDebug==true) Debug.Log("Scenes Game -> Start Level_Manager");

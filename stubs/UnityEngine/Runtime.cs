@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         static float scale = 1;
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float smoothDeltaTime { get; private set; }
@@ -19,12 +20,12 @@ namespace UnityEngine
         internal static void Reset()
         {
             scale = 1; time = realtimeSinceStartup = timeSinceLevelLoad = 0; frameCount = 0;
-            deltaTime = smoothDeltaTime = Engine.FrameTime;
+            deltaTime = smoothDeltaTime = unscaledDeltaTime = Engine.FrameTime;
         }
         internal static void Advance(float dt)
         {
             frameCount++;
-            deltaTime = dt * scale;
+            deltaTime = dt * scale; unscaledDeltaTime = dt;
             time += deltaTime; realtimeSinceStartup += dt; timeSinceLevelLoad += deltaTime;
             smoothDeltaTime += (deltaTime - smoothDeltaTime) * 0.2f;
         }

@@ -191,4 +191,19 @@ public class EntryPageTests
         TestHost.Tap("BUTTON_SOUND");
         Assert.True(Music().isPlaying);
     }
+
+    // issue 18 part D
+
+    [Fact]
+    public void LandscapeAfterReturningHomeHidesTheNewPageForTheLevelManager()
+    {
+        TestHost.Start(1);
+        GameObject manager = new GameObject("LEVEL_MANAGER_PORTRAIT");
+        manager.SetActive(false);
+        PlayerPrefs.SetInt("HomeButtonPressedInGame", 1);
+        Engine.Click("Landscape");
+        Engine.Frames(2);
+        Assert.True(manager.activeSelf);
+        Assert.False(Shown("ENTRY_PAGE_LANDSCAPE"));
+    }
 }

@@ -508,4 +508,15 @@ public class PreAdTests : IDisposable
 		Assert.True(Until(() => Engine.OpenedUrls.Count > 0));
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
 	}
+
+	// issue 18 part D
+
+	[Fact]
+	public void QuitMenu_EscapeOnEntryPageOpensItInTheSceneBasedFlow()
+	{
+		ToEntryPage();
+		GameObject.Find("QuitController").GetComponent<JalbeNor.QuitButtonController>().isScenesGame = true;
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+	}
 }
