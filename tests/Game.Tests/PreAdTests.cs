@@ -640,4 +640,15 @@ public class PreAdTests : IDisposable
 		Assert.Equal(0f, p.y, 3);
 		Assert.Equal(-10f + Camera.main.nearClipPlane + 2f, p.z, 3);
 	}
+
+	// issue 18 part D
+
+	[Fact]
+	public void QuitMenu_EscapeOnEntryPageOpensItInTheSceneBasedFlow()
+	{
+		ToEntryPage();
+		GameObject.Find("QuitController").GetComponent<JalbeNor.QuitButtonController>().isScenesGame = true;
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+	}
 }
