@@ -116,6 +116,19 @@ public class EntryPageTests
         Assert.Equal("Level_Manager", Application.loadedLevelName);
     }
 
+    [Fact]
+    public void LandscapeAfterReturningHomeHidesTheNewPageForTheLevelManager()
+    {
+        TestHost.Start(1);
+        GameObject manager = new GameObject("LEVEL_MANAGER_PORTRAIT");
+        manager.SetActive(false);
+        PlayerPrefs.SetInt("HomeButtonPressedInGame", 1);
+        Engine.Click("Landscape");
+        Engine.Frames(2);
+        Assert.True(manager.activeSelf);
+        Assert.False(Shown("ENTRY_PAGE_LANDSCAPE"));
+    }
+
     // ---- touch routing: a release inside a button of the current set acts ----
 
     [Theory]
@@ -190,20 +203,5 @@ public class EntryPageTests
         TestHost.Tap("BUTTON_OPTIONS");
         TestHost.Tap("BUTTON_SOUND");
         Assert.True(Music().isPlaying);
-    }
-
-    // issue 18 part D
-
-    [Fact]
-    public void LandscapeAfterReturningHomeHidesTheNewPageForTheLevelManager()
-    {
-        TestHost.Start(1);
-        GameObject manager = new GameObject("LEVEL_MANAGER_PORTRAIT");
-        manager.SetActive(false);
-        PlayerPrefs.SetInt("HomeButtonPressedInGame", 1);
-        Engine.Click("Landscape");
-        Engine.Frames(2);
-        Assert.True(manager.activeSelf);
-        Assert.False(Shown("ENTRY_PAGE_LANDSCAPE"));
     }
 }

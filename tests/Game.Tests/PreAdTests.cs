@@ -509,7 +509,72 @@ public class PreAdTests : IDisposable
 		Assert.False(GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>().socialActive);
 	}
 
-	// ---- 7. ad sequencer, banner grace and interstitial: issue 17 ----
+	[Fact]
+	public void AppSpot_AFailedRedirectTakesTheSpinnerAway()
+	{
+		ToEntryPage();
+		Assert.True(Until(() => Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.x > 380 && r.Rect.y < 10)));
+		UseProxy(FreePort());   // the redirect finds no server
+		Engine.ClickAt(new Vector2(430, 750));
+		Func<bool> spinner = () => Engine.Drawn.Any(r => r.Kind == "Texture" && r.Rect.center.Equals(new Vector2(240, 400)));
+		Assert.True(Until(spinner, 5));
+		Assert.True(Until(() => !spinner()));
+		Assert.Empty(Engine.OpenedUrls);
+	}
+
+	[Fact]
+	public void QuitMenu_NoResumeOverlayWhenTheAppComesBackUnpaused()
+	{
+		OpenQuitMenuOnEntryPage();
+		Engine.Click("cancel");
+		Engine.Frames(2);
+		Engine.Pause(false);
+		Engine.Frames(2);
+		Assert.False(TestHost.Drew("Button", " "), "resume button");
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void QuitMenu_ResumeOverlayClosesWithoutTimeFreeze()
+	{
+		OpenQuitMenuOnEntryPage();
+		Engine.Click("cancel");
+		Engine.Frames(2);
+		GameObject.Find("Quit Menu").GetComponent<quitMenu>().timeFreeze = false;
+		Engine.Pause(true);
+		Engine.Pause(false);
+		Engine.Frames(2);
+		Assert.True(TestHost.Drew("Button", " "), "resume button");
+		Engine.Click(" ");
+		Engine.Frames(2);
+		Assert.False(TestHost.Drew("Button", " "));
+	}
+
+	[Fact]
+	public void SocialMenu_RayBanColliderStandsInFrontOfTheCamera()
+	{
+		TestHost.Start(1);
+		socialNetworks menu = GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>();
+		menu.rayban = true;
+		menu.raybanDistance = 2f;
+		menu.socialActive = true;
+		Engine.Frame();
+		Vector3 p = GameObject.Find("RayBan Object (Social Network)").transform.position;
+		Assert.Equal(0f, p.x, 3);
+		Assert.Equal(0f, p.y, 3);
+		Assert.Equal(-10f + Camera.main.nearClipPlane + 2f, p.z, 3);
+	}
+
+	[Fact]
+	public void QuitMenu_EscapeOnEntryPageOpensItInTheSceneBasedFlow()
+	{
+		ToEntryPage();
+		GameObject.Find("QuitController").GetComponent<JalbeNor.QuitButtonController>().isScenesGame = true;
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
+	}
+
+	// ---- 7. ad sequencer, banner grace and interstitial ----
 
 	/// <summary>The entry page, the server's interstitial loaded, then (after beforeAsk) shown for a video request and taking input.</summary>
 	VideoCaller ShowInterstitial(string videoList, Action beforeAsk = null)
@@ -579,76 +644,5 @@ public class PreAdTests : IDisposable
 		ToEntryPage();
 		Time.timeScale = 0;   // the game paused
 		Assert.True(Until(() => Asked("houseads.pl"), 420));
-	}
-
-	// issue 17 part B
-
-	[Fact]
-	public void AppSpot_AFailedRedirectTakesTheSpinnerAway()
-	{
-		ToEntryPage();
-		Assert.True(Until(() => Engine.Drawn.Any(r => r.Kind == "Button" && r.Rect.x > 380 && r.Rect.y < 10)));
-		UseProxy(FreePort());   // the redirect finds no server
-		Engine.ClickAt(new Vector2(430, 750));
-		Func<bool> spinner = () => Engine.Drawn.Any(r => r.Kind == "Texture" && r.Rect.center.Equals(new Vector2(240, 400)));
-		Assert.True(Until(spinner, 5));
-		Assert.True(Until(() => !spinner()));
-		Assert.Empty(Engine.OpenedUrls);
-	}
-
-	// issue 18 part C
-
-	[Fact]
-	public void QuitMenu_NoResumeOverlayWhenTheAppComesBackUnpaused()
-	{
-		OpenQuitMenuOnEntryPage();
-		Engine.Click("cancel");
-		Engine.Frames(2);
-		Engine.Pause(false);
-		Engine.Frames(2);
-		Assert.False(TestHost.Drew("Button", " "), "resume button");
-		Assert.Equal(1f, Time.timeScale);
-	}
-
-	[Fact]
-	public void QuitMenu_ResumeOverlayClosesWithoutTimeFreeze()
-	{
-		OpenQuitMenuOnEntryPage();
-		Engine.Click("cancel");
-		Engine.Frames(2);
-		GameObject.Find("Quit Menu").GetComponent<quitMenu>().timeFreeze = false;
-		Engine.Pause(true);
-		Engine.Pause(false);
-		Engine.Frames(2);
-		Assert.True(TestHost.Drew("Button", " "), "resume button");
-		Engine.Click(" ");
-		Engine.Frames(2);
-		Assert.False(TestHost.Drew("Button", " "));
-	}
-
-	[Fact]
-	public void SocialMenu_RayBanColliderStandsInFrontOfTheCamera()
-	{
-		TestHost.Start(1);
-		socialNetworks menu = GameObject.Find("Social Networks Menu").GetComponent<socialNetworks>();
-		menu.rayban = true;
-		menu.raybanDistance = 2f;
-		menu.socialActive = true;
-		Engine.Frame();
-		Vector3 p = GameObject.Find("RayBan Object (Social Network)").transform.position;
-		Assert.Equal(0f, p.x, 3);
-		Assert.Equal(0f, p.y, 3);
-		Assert.Equal(-10f + Camera.main.nearClipPlane + 2f, p.z, 3);
-	}
-
-	// issue 18 part D
-
-	[Fact]
-	public void QuitMenu_EscapeOnEntryPageOpensItInTheSceneBasedFlow()
-	{
-		ToEntryPage();
-		GameObject.Find("QuitController").GetComponent<JalbeNor.QuitButtonController>().isScenesGame = true;
-		Engine.Key(KeyCode.Escape);
-		Assert.True(Until(() => TestHost.Drew("cancel"), 60));
 	}
 }

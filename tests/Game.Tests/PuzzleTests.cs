@@ -207,6 +207,9 @@ public class PuzzleTests
         Assert.Equal(Grid.STATE.GameOver, G.state);
         Assert.Empty(G.cellItems);
         Assert.True(TestHost.Drew("Label", "Level Completed"));
+        // the level's saved layout stays for a resume
+        Assert.Equal(0, PlayerPrefs.GetInt("TetrisColor.Grid.state", -1));
+        Assert.Equal(GameStateData.instance.GetLevelString(8), PlayerPrefs.GetString("TetrisColor.Grid.cellItems", ""));
         Engine.Wait(3f);
         TestHost.Tap("Next Button");
         Engine.Wait(1f);
@@ -477,20 +480,5 @@ public class PuzzleTests
         G.randomCells = true;
         Engine.Frames(2);
         Assert.All(G.cellItems, c => Assert.InRange((int) c.cellType, 1, 7));
-    }
-
-    // issue 18 part C
-
-    [Fact]
-    public void AScorePastTenTimesTheTargetKeepsTheLevelLayoutSaved()
-    {
-        Level(8);
-        G.score = 10 * G.targetScore;
-        Put(T.Red, 19, 3);
-        Put(T.Red, 19, 4);
-        Put(T.Red, 19, 5);
-        Engine.Wait(1f);
-        Assert.Equal(0, PlayerPrefs.GetInt("TetrisColor.Grid.state", -1));
-        Assert.Equal(GameStateData.instance.GetLevelString(8), PlayerPrefs.GetString("TetrisColor.Grid.cellItems", ""));
     }
 }

@@ -122,8 +122,6 @@ public class SampleLevelTests
         Assert.Equal(3, TestHost.Pref("Stars_Group_1_Level_1"));
     }
 
-    // issue 18 part C
-
     [Fact]
     public void ASecondObjectInTheTriggerSkipsNoLevel()
     {
@@ -133,6 +131,8 @@ public class SampleLevelTests
         Engine.Frame();
         Assert.Equal(2, TestHost.Pref("CurrentLevelInCurrentGroup"));
     }
+
+    // ---- the level editor ----
 
     [Fact]
     public void ChangingTheLevelRemovesEveryPieceOfTheOldOne()
