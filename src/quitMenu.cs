@@ -278,9 +278,7 @@ public class quitMenu : MonoBehaviour {
 
 				if (Time.timeScale > 0 && setTimeFreeze) {
 					savedTimeScale = Time.timeScale; 
-					if (setTimeFreeze) {
-						Time.timeScale = 0;
-					}
+					Time.timeScale = 0;
 				} else {
 					if (GUI.Button(new Rect((adX+49*myProportion*imageSize), (adY+56*myProportion*imageSize), 154*myProportion*imageSize, 51*myProportion*imageSize)," ") ) {
 
