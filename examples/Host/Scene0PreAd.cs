@@ -125,7 +125,7 @@ public static partial class Scenes
 
         GameObject wp = new GameObject("WindowsBanner WP");
         wp.transform.parent = manager.transform;
-        QualatraWindowsPhoneAdapter wpa = wp.AddComponent<QualatraWindowsPhoneAdapter>();
+        wp.AddComponent<QualatraWindowsPhoneAdapter>();
 
         GameObject banner = new GameObject("QualatraBanner");
         banner.transform.parent = manager.transform;

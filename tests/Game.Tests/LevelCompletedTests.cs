@@ -4,7 +4,7 @@ using DraraDor;
 using Xunit;
 
 /// <summary>
-/// The level-completed screen (issue 5), driven through scene 4's TestValues window and the
+/// The level-completed screen, driven through scene 4's TestValues window and the
 /// prefab's three NavigationButtons, then the progress rules the screen writes when it shows.
 /// TestValues counts the score over 3 s, so the buttons take input after about 2.9 s.
 /// </summary>

@@ -5,7 +5,7 @@ using JalbeNor;
 using Xunit;
 
 /// <summary>
-/// The level manager (issue 6) driven through scene 2 (portrait 480x800: groups 1-3 of 23, 12
+/// The level manager driven through scene 2 (portrait 480x800: groups 1-3 of 23, 12
 /// and 5 levels on the first page, group 4 coming soon on the second; 10 level buttons a page),
 /// then the progress rules LevelManager keeps for Group, ExampleScript and the level-completed
 /// screen.

@@ -7,7 +7,7 @@ using Xunit;
 using T = TetrisColor.CellItem.CELL_TYPE;
 
 /// <summary>
-/// The puzzle (issue 4) through scene 3 "Game", then the rules Grid and ControlButtons rest on.
+/// The puzzle through scene 3 "Game", then the rules Grid and ControlButtons rest on.
 /// The grid is 10 x 20 cells of 0.4 units; on the 480x800 screen cell (r, c) is at pixel
 /// (32 + 32c, 704 - 32r). Level 8 steps every 0.675 s and starts with its layout from the level
 /// file (obstacles at 180, 189, 190, 199, colours at 191, 198).

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Scene 4 (Sample_Level), issue 9: ExampleScript's trigger, the Level Editor, KCExplode,
+/// Scene 4 (Sample_Level): ExampleScript's trigger, the Level Editor, KCExplode,
 /// CreateObjects, IconBackToMenu and `example`; then ExampleScript's
 /// rules (stars from the elapsed time, best stars kept, next group, last group).
 /// </summary>
