@@ -1778,7 +1778,7 @@ namespace TetrisColor
         /// </summary>
         public CellItem InstantiateCellItem(CellItem.CELL_TYPE cellType) {
             CellItem ci = GetCellItemByCellType(cellType);
-            ci = Instantiate(ci) as CellItem;
+            ci = Instantiate(ci);
             ci.transform.parent = transform.parent;
             // Unity adds "(Clone)" to the name. Stripping it keeps names equal to the prefab's,
             // and the sound objects reuse them.
@@ -1935,7 +1935,7 @@ namespace TetrisColor
             //NOTE: create a new ones random
             foreach (CellItem ci in cellItems) {
                 cellItem                    = GetCellItemByCellType((CellItem.CELL_TYPE) (Random.Range(0, 7) + 1));
-                cellItem                    = Instantiate(cellItem) as CellItem;
+                cellItem                    = Instantiate(cellItem);
                 cellItem.gridIndex          = ci.gridIndex;
                 cellItem.transform.parent   = transform.parent;
                 cellItem.name               = cellItem.name.Replace("(Clone)", string.Empty);
@@ -1975,7 +1975,7 @@ namespace TetrisColor
 
             for (int i = 0; i < _tmpInt; i++) {
                 cellItem                    = GetCellItemByCellType((CellItem.CELL_TYPE)(Random.Range(0, 7) + 1));
-                cellItem = Instantiate(cellItem) as CellItem;
+                cellItem = Instantiate(cellItem);
                 //NOTE: get index of candidates
                 _iMin                       = Random.Range(0, tmpIntList.Count);
                 cellItem.gridIndex          = tmpIntList[_iMin];
@@ -2165,7 +2165,7 @@ namespace TetrisColor
 
             //NOTE: init a cell touched
             cellItem                        = GetCellItemByCellType((CellItem.CELL_TYPE) _countMin);
-            cellItem = Instantiate(cellItem) as CellItem;
+            cellItem = Instantiate(cellItem);
             cellItem.gridIndex              = _iMin;
             cellItem.transform.parent       = transform.parent;
             cellItem.name                   = cellItem.name.Replace("(Clone)", string.Empty);
@@ -2262,7 +2262,7 @@ namespace TetrisColor
                 listDeleteCells.AddRange(tmpList);
 
                 //NOTE: laser effect
-                GameObject go           = Instantiate(laserPrefab) as GameObject;
+                GameObject go           = Instantiate(laserPrefab);
                 go.transform.position   = tmpList[0].transform.position;
 
                 EffectSettings es = go.GetComponent<EffectSettings>();
