@@ -36,7 +36,7 @@ public class EffectsManager : MonoBehaviour
         else if (EffectType.IceExplosion == type) {
             prefab = iceExplosion;
         }
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Instantiate(prefab);
         go.transform.position = position;
         Destroy(go, effectSeconds);
     }
