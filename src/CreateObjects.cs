@@ -42,7 +42,7 @@ public class CreateObjects : MonoBehaviour
 			{
 				if(yourObjects[i]!=null)
 				{
-					GameObject gm2 = (GameObject)Instantiate(yourObjects[i]);
+					GameObject gm2 = Instantiate(yourObjects[i]);
 					gm2.transform.parent = transform;
 				}
 				
