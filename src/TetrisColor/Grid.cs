@@ -1565,7 +1565,7 @@ namespace TetrisColor
                     if ((i > 0) && currentCellItems[i - 1].cellType == CellItem.CELL_TYPE.Brick) {
                         // The slot after a brick always gets type 9. GetRandomIntExcept(9) keeps
                         // type 9 out of slots 1 and 2 otherwise.
-                        currentCellItems[i] = InstantiateCellItem(GetCellType(9));
+                        currentCellItems[i] = InstantiateCellItem(CellItem.CELL_TYPE.Brick);
                     }
                     else if (i > 0) {
                         //NOTE: 86% TO BE COLORS
@@ -1574,7 +1574,7 @@ namespace TetrisColor
                         }
                         // NOTE: Special colors according to level
                         else {
-                            currentCellItems[i] = InstantiateCellItem(GetCellType(GetRandomIntExcept(9)));
+                            currentCellItems[i] = InstantiateCellItem(GetCellType(GetRandomIntExcept((int) CellItem.CELL_TYPE.Brick)));
                         }
                     }
                     // NOTE: FIRST CELL ITEM
@@ -1598,7 +1598,7 @@ namespace TetrisColor
                 if ((i > 0) && nextCellItems[i - 1].cellType == CellItem.CELL_TYPE.Brick) {
                     // This reads nextCellItems[i - 1], which the previous iteration has already
                     // replaced, so slots must be built in order 0, 1, 2.
-                    nextCellItems[i] = InstantiateCellItem(GetCellType(9));
+                    nextCellItems[i] = InstantiateCellItem(CellItem.CELL_TYPE.Brick);
                 }
                 else if (i > 0) {
                     //NOTE: 86% TO BE COLORS
@@ -1608,7 +1608,7 @@ namespace TetrisColor
                         nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(Random.Range(0, 7) + 1) : GetCellType(percent2));
                     }
                     else {
-                        nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(GetRandomIntExcept(9)) : GetCellType(percent2));
+                        nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(GetRandomIntExcept((int) CellItem.CELL_TYPE.Brick)) : GetCellType(percent2));
                     }
                 }
                 // NOTE: first item
