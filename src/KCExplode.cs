@@ -7,8 +7,8 @@ public class KCExplode : MonoBehaviour
 	{
 		if(GameObject.Find("_KC Global Variable - do not destroy") && !GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().optimizeAppSlow)
 		{
-			MeshExploder choosenGameObject = gameObject.GetComponent<MeshExploder>();
-			choosenGameObject.Explode();
+			MeshExploder exploder = gameObject.GetComponent<MeshExploder>();
+			exploder.Explode();
 
 			if(gameObject)
 			{
