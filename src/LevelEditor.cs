@@ -49,9 +49,9 @@ public class LevelEditor : MonoBehaviour {
 				print(_Path);
 			}
 		
-			GameObject obj = Resources.Load(_Path, typeof(GameObject)) as GameObject;
+			GameObject prefab = Resources.Load(_Path, typeof(GameObject)) as GameObject;
 		
-			CreatedLevel =  (GameObject)Instantiate(obj , _subLevel.position , _subLevel.Rotation);
+			CreatedLevel =  (GameObject)Instantiate(prefab , _subLevel.position , _subLevel.Rotation);
 			CreatedLevel.transform.parent= root.transform;
 			// Scale is set after parenting, so it is relative to the root.
 			CreatedLevel.transform.localScale = _subLevel.Scale;	
