@@ -177,12 +177,12 @@ public class QualatraBanner : MonoBehaviour
 			tempImage.wrapMode = TextureWrapMode.Clamp;
 			tempImage.Apply ();
 
-			float myProportionheight = (float)Screen.height / (float)tempImage.height;
-			float myProportionwidth = (float)Screen.width / (float)tempImage.width;
+			float myProportionheight = (float)Screen.height / tempImage.height;
+			float myProportionwidth = (float)Screen.width / tempImage.width;
 			
 			if (Screen.height < Screen.width) {
-				myProportionheight = (float)Screen.height / (float)tempImage.width;
-				myProportionwidth = (float)Screen.width / (float)tempImage.height;
+				myProportionheight = (float)Screen.height / tempImage.width;
+				myProportionwidth = (float)Screen.width / tempImage.height;
 			}
 			
 			if (myProportionheight < myProportionwidth) {
