@@ -115,13 +115,13 @@ public class QualatraHouseAd : MonoBehaviour {
 		placingx = sWidth/2;
 		placingy = sHeigth/2;
 				
-		float proportionHeight = (float)Screen.height / (float)houseAdBanner.height;
-		float proportionWidth  = (float)Screen.width / (float)houseAdBanner.width;
+		float proportionHeight = (float)Screen.height / houseAdBanner.height;
+		float proportionWidth  = (float)Screen.width / houseAdBanner.width;
 		
-		if((float)Screen.height < (float)Screen.width)
+		if(Screen.height < Screen.width)
 		{
-			proportionHeight = (float)Screen.height / (float)houseAdBanner.width;
-			proportionWidth  = (float)Screen.width / (float)houseAdBanner.height;
+			proportionHeight = (float)Screen.height / houseAdBanner.width;
+			proportionWidth  = (float)Screen.width / houseAdBanner.height;
 		}
 		
 		if(proportionHeight<proportionWidth)
