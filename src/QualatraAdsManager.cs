@@ -174,7 +174,7 @@ public class QualatraAdsManager : MonoBehaviour
 			if (myWeb.error == null)
 			{
 				debugger ("GetMyAdsPriorityList - 3 APPLIST==>> " + myWeb.textResult);
-				myAdsPriorityList = myWeb.textResult.ToString ();
+				myAdsPriorityList = myWeb.textResult;
 				listReceived = true;
 			} else
 			{

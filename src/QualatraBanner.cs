@@ -332,7 +332,7 @@ public class QualatraBanner : MonoBehaviour
 		if( myWeb.error == null ){
 		
 			string myNewURL = myWeb.textResult;
-			Application.OpenURL (myNewURL.ToString().Replace ("/?", "?"));
+			Application.OpenURL (myNewURL.Replace ("/?", "?"));
 		}
 		
 		myWeb.destroyInstance ();

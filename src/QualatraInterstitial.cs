@@ -456,7 +456,7 @@ public class qualatraInterstitial : MonoBehaviour {
 		if (myWeb.error==null)
 		{
 			string myNewURL = myWeb.textResult;
-			Application.OpenURL(myNewURL.ToString().Replace("/?", "?"));
+			Application.OpenURL(myNewURL.Replace("/?", "?"));
 		}
 		myWeb.destroyInstance();
 	}
