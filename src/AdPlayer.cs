@@ -148,8 +148,8 @@ public class AdPlayer : MonoBehaviour
 	/// </summary>
 	void Awake(){
 		this.name = "QualatraVideoAds";
-		UnityEngine.Object[] o1 = GameObject.FindObjectsOfType(GetType());
-		if (o1.Length >= 2){
+		UnityEngine.Object[] objs = GameObject.FindObjectsOfType(GetType());
+		if (objs.Length >= 2){
 			Destroy(gameObject);
 		} 
 		DontDestroyOnLoad(gameObject);
