@@ -338,12 +338,12 @@ public class AdPlayer : MonoBehaviour
 			AdPriorityURL = AdPriorityURL.Replace("??????",myAppName);
 			WWWForm myWForm = new WWWForm();
 			// postQuery is split as "k=v&k=v"; empty keys, for example from a trailing '&', are
-			// skipped. A pair with no '=' has no arr2[1] and throws.
-			string[] arr1 = postQuery.Split('&');
-			foreach (string alle1 in arr1) {
-				string[] arr2 = alle1.Split('=');
-				if(arr2[0] != string.Empty){
-					myWForm.AddField(arr2[0], arr2[1]);
+			// skipped. A pair with no '=' has no parameterSplit[1] and throws.
+			string[] postArray = postQuery.Split('&');
+			foreach (string parameter in postArray) {
+				string[] parameterSplit = parameter.Split('=');
+				if(parameterSplit[0] != string.Empty){
+					myWForm.AddField(parameterSplit[0], parameterSplit[1]);
 				}
 			}
 			bool listReceived = false; // to check if list is received
@@ -558,11 +558,11 @@ public class AdPlayer : MonoBehaviour
 			WWWForm myForm = new WWWForm();
 			myForm.AddField("ad_network", adnetwork);
 			myForm.AddField("ad_id", ad_id); // additional field for identification
-			string[] arr1 = postQuery.Split('&');
-			foreach (string alle1 in arr1) {
-				string[] arr2 = alle1.Split('=');
-				if(arr2[0] != string.Empty && arr2[0] != "own_apps"){
-					myForm.AddField(arr2[0], arr2[1]);
+			string[] postArray = postQuery.Split('&');
+			foreach (string parameter in postArray) {
+				string[] parameterSplit = parameter.Split('=');
+				if(parameterSplit[0] != string.Empty && parameterSplit[0] != "own_apps"){
+					myForm.AddField(parameterSplit[0], parameterSplit[1]);
 				}
 			}
 			QualatraWeb.KCWeb myQualatraWeb = QualatraWeb.KCWeb.Instance;
