@@ -63,9 +63,8 @@ public class QualatraLevelLogs : MonoBehaviour
 	            }
 	        }
 			
-			WWW w = new WWW(myURL, form);
 			// The response is awaited but never read.
-			yield return w;
+			yield return new WWW(myURL, form);
 		}
         
     }

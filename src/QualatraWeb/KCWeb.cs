@@ -25,8 +25,7 @@ namespace QualatraWeb
 		{
 			get
 			{
-				GameObject go = new GameObject("KCWeb");
-				return go.AddComponent<KCWeb>();
+				return new GameObject("KCWeb").AddComponent<KCWeb>();
 			}
 		}
 
