@@ -110,7 +110,7 @@ public class CallJavaBridge : MonoBehaviour
 		GameObject obj = GameObject.Find("_KC Global Variable - do not destroy");
 		if(!obj)
 		{
-			obj = (GameObject)Instantiate(GlobalVariables);
+			obj = Instantiate(GlobalVariables);
 			obj.name = "_KC Global Variable - do not destroy";
 			
 			DontDestroyOnLoad(obj);
@@ -314,8 +314,8 @@ if (preAdImage)
 		{
 			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),preAdImage,ScaleMode.StretchToFill,false);
 			
-			float myProportionHeight = ((float)Screen.height / (float)preAdImage.height);
-			float myProportionWidth = ((float)Screen.width / (float)preAdImage.width);
+			float myProportionHeight = ((float)Screen.height / preAdImage.height);
+			float myProportionWidth = ((float)Screen.width / preAdImage.width);
 			if (myProportionHeight < myProportionWidth)
 			{
 				myProportion = myProportionHeight;
@@ -341,8 +341,8 @@ if (preAdImage)
 		}}
 		} else
 		{
-		float myProportionHeight = ((float)Screen.height / (float)loadingImage.height);
-		float myProportionWidth = ((float)Screen.width / (float)loadingImage.width);
+		float myProportionHeight = ((float)Screen.height / loadingImage.height);
+		float myProportionWidth = ((float)Screen.width / loadingImage.width);
 		if (myProportionHeight < myProportionWidth)
 		{
 			myProportion = myProportionHeight;
@@ -361,10 +361,10 @@ if (preAdImage)
 			}
 			savedTime = Time.realtimeSinceStartup + 0.1F;
 		}
-		Vector2 pivot = new Vector2((float)(Screen.width/2), (float)(Screen.height/2));
+		Vector2 pivot = new Vector2(Screen.width/2, Screen.height/2);
 		GUIUtility.RotateAroundPivot(rotAngle, pivot);
 
-		GUI.DrawTexture(new Rect(Screen.width/2F - ((float)loadingImage.width/2 * myProportion)/5,Screen.height/2F - ((float)loadingImage.height/2 * myProportion)/5,((float)loadingImage.width * myProportion)/5,((float)loadingImage.height  * myProportion)/5),loadingImage,ScaleMode.StretchToFill,true);
+		GUI.DrawTexture(new Rect(Screen.width/2F - ((float)loadingImage.width/2 * myProportion)/5,Screen.height/2F - ((float)loadingImage.height/2 * myProportion)/5,(loadingImage.width * myProportion)/5,(loadingImage.height  * myProportion)/5),loadingImage,ScaleMode.StretchToFill,true);
 		
 		GUI.matrix = matrixBackup;
 		}

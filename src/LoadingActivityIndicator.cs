@@ -47,8 +47,8 @@ public class loadingActivityIndicator : MonoBehaviour {
 	{
 		if(ObjectActive)
 		{
-			float proportionHeight = (float)Screen.height / (float)loadImage.height;
-			float proportionWidth  = (float)Screen.width / (float)loadImage.width;
+			float proportionHeight = (float)Screen.height / loadImage.height;
+			float proportionWidth  = (float)Screen.width / loadImage.width;
 			
 			if(proportionHeight<proportionWidth)
 			{

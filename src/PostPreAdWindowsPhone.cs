@@ -110,7 +110,7 @@ public class PostPreAdWindowsPhone : MonoBehaviour
 		GameObject obj = GameObject.Find("_KC Global Variable - do not destroy");
 		if(!obj)
 		{
-			obj = (GameObject)Instantiate(GlobalVariables);
+			obj = Instantiate(GlobalVariables);
 			obj.name = "_KC Global Variable - do not destroy";
 			
 			DontDestroyOnLoad(obj);

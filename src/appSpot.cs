@@ -227,8 +227,8 @@ public class appSpot : MonoBehaviour  {
 			tempImage.wrapMode = TextureWrapMode.Clamp;
 			tempImage.Apply();
 
-			float myProportionheight = (float)Screen.height/(float)tempImage.height;
-			float myProportionwidth = (float)Screen.width/(float)tempImage.width;
+			float myProportionheight = (float)Screen.height/tempImage.height;
+			float myProportionwidth = (float)Screen.width/tempImage.width;
 
 			
 			if(myProportionheight < myProportionwidth){
@@ -421,8 +421,8 @@ public class appSpot : MonoBehaviour  {
 			
 		if(loading){
 
-			float myScreenRatioImagex = (float)Screen.height/(float)loadImage.height;
-			float myScreenRatioImagey = (float)Screen.width/(float)loadImage.width;
+			float myScreenRatioImagex = (float)Screen.height/loadImage.height;
+			float myScreenRatioImagey = (float)Screen.width/loadImage.width;
 
 			float myProportion = 0;
 			

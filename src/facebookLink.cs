@@ -52,8 +52,8 @@ public class facebookLink : MonoBehaviour  {
 	void Start (){
 
 		
-			float myScreenRatioImagex = (float)Screen.height/(float)facebookIcon.height;
-			float myScreenRatioImagey = (float)Screen.width/(float)facebookIcon.width;
+			float myScreenRatioImagex = (float)Screen.height/facebookIcon.height;
+			float myScreenRatioImagey = (float)Screen.width/facebookIcon.width;
 			
 			if(myScreenRatioImagex < myScreenRatioImagey){
 				
