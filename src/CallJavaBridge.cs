@@ -107,13 +107,13 @@ public class CallJavaBridge : MonoBehaviour
 		}
 		
 		
-		GameObject obj = GameObject.Find("_KC Global Variable - do not destroy");
-		if(!obj)
+		GameObject globalObject = GameObject.Find("_KC Global Variable - do not destroy");
+		if(!globalObject)
 		{
-			obj = Instantiate(GlobalVariables);
-			obj.name = "_KC Global Variable - do not destroy";
+			globalObject = Instantiate(GlobalVariables);
+			globalObject.name = "_KC Global Variable - do not destroy";
 			
-			DontDestroyOnLoad(obj);
+			DontDestroyOnLoad(globalObject);
 			prePostAd = "pread";
 			GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_postpread = "pread";
 		} else
