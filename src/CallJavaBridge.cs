@@ -148,11 +148,9 @@ public class CallJavaBridge : MonoBehaviour
 			AndroidJavaClass _javaClass = new AndroidJavaClass("com.elbera.marketing.GooglePlayServices");
 			_javaClass.CallStatic("run");
 			
-			System.IntPtr value = getOwnApps();
-			ownApps = Marshal.PtrToStringAnsi(value);
+			ownApps = Marshal.PtrToStringAnsi(getOwnApps());
 			
-			System.IntPtr value2 = getUserParams();
-			userParams = Marshal.PtrToStringAnsi(value2);
+			userParams = Marshal.PtrToStringAnsi(getUserParams());
 		}
 			userParams = "&"  + userParams;
 			
