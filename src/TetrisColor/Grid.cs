@@ -1565,7 +1565,7 @@ namespace TetrisColor
                     if ((i > 0) && currentCellItems[i - 1].cellType == CellItem.CELL_TYPE.Brick) {
                         // The slot after a brick always gets type 9. GetRandomIntExcept(9) keeps
                         // type 9 out of slots 1 and 2 otherwise.
-                        currentCellItems[i] = InstantiateCellItem(GetCellType(9));
+                        currentCellItems[i] = InstantiateCellItem(CellItem.CELL_TYPE.Brick);
                     }
                     else if (i > 0) {
                         //NOTE: 86% TO BE COLORS
@@ -1574,7 +1574,7 @@ namespace TetrisColor
                         }
                         // NOTE: Special colors according to level
                         else {
-                            currentCellItems[i] = InstantiateCellItem(GetCellType(GetRandomIntExcept(9)));
+                            currentCellItems[i] = InstantiateCellItem(GetCellType(GetRandomIntExcept((int) CellItem.CELL_TYPE.Brick)));
                         }
                     }
                     // NOTE: FIRST CELL ITEM
@@ -1598,7 +1598,7 @@ namespace TetrisColor
                 if ((i > 0) && nextCellItems[i - 1].cellType == CellItem.CELL_TYPE.Brick) {
                     // This reads nextCellItems[i - 1], which the previous iteration has already
                     // replaced, so slots must be built in order 0, 1, 2.
-                    nextCellItems[i] = InstantiateCellItem(GetCellType(9));
+                    nextCellItems[i] = InstantiateCellItem(CellItem.CELL_TYPE.Brick);
                 }
                 else if (i > 0) {
                     //NOTE: 86% TO BE COLORS
@@ -1608,7 +1608,7 @@ namespace TetrisColor
                         nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(Random.Range(0, 7) + 1) : GetCellType(percent2));
                     }
                     else {
-                        nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(GetRandomIntExcept(9)) : GetCellType(percent2));
+                        nextCellItems[i] = InstantiateCellItem(_flag ? GetCellType(GetRandomIntExcept((int) CellItem.CELL_TYPE.Brick)) : GetCellType(percent2));
                     }
                 }
                 // NOTE: first item
@@ -1778,7 +1778,7 @@ namespace TetrisColor
         /// </summary>
         public CellItem InstantiateCellItem(CellItem.CELL_TYPE cellType) {
             CellItem ci = GetCellItemByCellType(cellType);
-            ci = Instantiate(ci) as CellItem;
+            ci = Instantiate(ci);
             ci.transform.parent = transform.parent;
             // Unity adds "(Clone)" to the name. Stripping it keeps names equal to the prefab's,
             // and the sound objects reuse them.
@@ -1935,7 +1935,7 @@ namespace TetrisColor
             //NOTE: create a new ones random
             foreach (CellItem ci in cellItems) {
                 cellItem                    = GetCellItemByCellType((CellItem.CELL_TYPE) (Random.Range(0, 7) + 1));
-                cellItem                    = Instantiate(cellItem) as CellItem;
+                cellItem                    = Instantiate(cellItem);
                 cellItem.gridIndex          = ci.gridIndex;
                 cellItem.transform.parent   = transform.parent;
                 cellItem.name               = cellItem.name.Replace("(Clone)", string.Empty);
@@ -1975,7 +1975,7 @@ namespace TetrisColor
 
             for (int i = 0; i < _tmpInt; i++) {
                 cellItem                    = GetCellItemByCellType((CellItem.CELL_TYPE)(Random.Range(0, 7) + 1));
-                cellItem = Instantiate(cellItem) as CellItem;
+                cellItem = Instantiate(cellItem);
                 //NOTE: get index of candidates
                 _iMin                       = Random.Range(0, tmpIntList.Count);
                 cellItem.gridIndex          = tmpIntList[_iMin];
@@ -2165,7 +2165,7 @@ namespace TetrisColor
 
             //NOTE: init a cell touched
             cellItem                        = GetCellItemByCellType((CellItem.CELL_TYPE) _countMin);
-            cellItem = Instantiate(cellItem) as CellItem;
+            cellItem = Instantiate(cellItem);
             cellItem.gridIndex              = _iMin;
             cellItem.transform.parent       = transform.parent;
             cellItem.name                   = cellItem.name.Replace("(Clone)", string.Empty);
@@ -2262,7 +2262,7 @@ namespace TetrisColor
                 listDeleteCells.AddRange(tmpList);
 
                 //NOTE: laser effect
-                GameObject go           = Instantiate(laserPrefab) as GameObject;
+                GameObject go           = Instantiate(laserPrefab);
                 go.transform.position   = tmpList[0].transform.position;
 
                 EffectSettings es = go.GetComponent<EffectSettings>();
