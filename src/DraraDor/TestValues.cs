@@ -51,7 +51,7 @@ namespace DraraDor
 			LevelCompleted.hasNewRecord = hasNewRecord;
 			LevelCompleted.success = success;
 			
-			levelCompletedGameObj = Instantiate(levelCompletedPrefab) as GameObject;
+			levelCompletedGameObj = Instantiate(levelCompletedPrefab);
 
 		}
 

@@ -134,7 +134,7 @@ public class EntryPageTool : MonoBehaviour
 			DestroyImmediate(landscapeGameObject);
 		}		
 		
-		portraitGameObject = Instantiate(portraitPrefab) as GameObject;
+		portraitGameObject = Instantiate(portraitPrefab);
 		// The clone suffix is removed so lookups by the prefab name match the instance.
 		portraitGameObject.name = portraitGameObject.name.Replace("(Clone)", string.Empty);
 		portraitGameObject.SetActive(true);
@@ -169,7 +169,7 @@ public class EntryPageTool : MonoBehaviour
 		}		
 		
 		
-		landscapeGameObject = Instantiate(landscapePrefab) as GameObject;
+		landscapeGameObject = Instantiate(landscapePrefab);
 		landscapeGameObject.name = landscapeGameObject.name.Replace("(Clone)", string.Empty);
 		landscapeGameObject.SetActive(true);
 		

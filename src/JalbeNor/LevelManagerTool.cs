@@ -117,7 +117,7 @@ namespace JalbeNor
 				DestroyImmediate(landscapeGameObject);
 			}
 			
-			portraitGameObject = Instantiate(portraitPrefab) as GameObject;
+			portraitGameObject = Instantiate(portraitPrefab);
 			// Strips "(Clone)" so the instance keeps the prefab's name for lookups by name.
 			portraitGameObject.name = portraitGameObject.name.Replace("(Clone)", string.Empty);
 		}
@@ -133,7 +133,7 @@ namespace JalbeNor
 				DestroyImmediate(landscapeGameObject);
 			}
 			
-			landscapeGameObject = Instantiate(landscapePrefab) as GameObject;
+			landscapeGameObject = Instantiate(landscapePrefab);
 			landscapeGameObject.name = landscapeGameObject.name.Replace("(Clone)", string.Empty);
 		}
 	}
