@@ -113,13 +113,13 @@ namespace DraraDor
 					// checkValue is kept in the field because QualatraVideoAdFinished reads it
 					// later, and any value above 5 loads gameFinishScene.
 					checkValue = CylaLia.PlayerPrefs.GetInt("LastLevelPlayed");
-					if(checkValue == 1)
+					if(checkValue == LevelCompleted.NEXT_GROUP)
 					{
-						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",0);
+						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",LevelCompleted.NEXT_LEVEL);
 					}
-					else if(checkValue == 5)
+					else if(checkValue == LevelCompleted.FAILED)
 					{
-						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",0);
+						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",LevelCompleted.NEXT_LEVEL);
 					}
 					
 					LoadLevel();
@@ -148,14 +148,14 @@ namespace DraraDor
 				{	
 					DisableAds();
 					checkValue = CylaLia.PlayerPrefs.GetInt("LastLevelPlayed");
-					if(checkValue == 0)
+					if(checkValue == LevelCompleted.NEXT_LEVEL)
 					{
 						JalbeNor.LevelManager.SetCurrentLevelInCurrentGroup(JalbeNor.LevelManager.GetCurrentLevelInCurrentGroup()-1);
-						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",0);
+						CylaLia.PlayerPrefs.SetInt("LastLevelPlayed",LevelCompleted.NEXT_LEVEL);
 						
 						LoadLevel();
 					}
-					else if(checkValue == 1)
+					else if(checkValue == LevelCompleted.NEXT_GROUP)
 					{
 						// The level is set from GetCurrentGroup()-1 before the group is
 						// decremented, so these two lines must stay in this order.
@@ -164,7 +164,7 @@ namespace DraraDor
 						
 						LoadLevel();
 					}
-					else if(checkValue == 5)
+					else if(checkValue == LevelCompleted.FAILED)
 					{
 						LoadLevel();
 					}
