@@ -49,10 +49,10 @@ namespace JalbeNor
 
 			// Hit area is centred on the object and sized by its world scale, e.g. position (2,1),
 			// scale (4,2) gives x 0..4, y 0..2.
-			Rect temp = new Rect(transform.position.x-transform.lossyScale.x/2, transform.position.y-transform.lossyScale.y/2,
+			Rect buttonRect = new Rect(transform.position.x-transform.lossyScale.x/2, transform.position.y-transform.lossyScale.y/2,
 			                     transform.lossyScale.x, transform.lossyScale.y);
 
-			if (temp.Contains(new Vector3(currTouchPos.x,currTouchPos.y,0))) {
+			if (buttonRect.Contains(new Vector3(currTouchPos.x,currTouchPos.y,0))) {
 				if (startedTouch) {
 					// Only the press sends ButtonActionStart; press and release both switch to
 					// groups.
