@@ -177,7 +177,7 @@ public class QuitButtonController : MonoBehaviour
 				   
 				   bool gotActivated= false;
 				   bool gotEntryActivated= false;
-				   bool levelPageActive= false;
+				   bool levelPageFound= false;
 				   bool gotLevelGroupSelectionActive= false;
 				   bool gotLevelSelectionActive= false;
 				   int countNotActiveGroups= 0;
@@ -194,17 +194,17 @@ public class QuitButtonController : MonoBehaviour
 						   }
 						   // Only the first Level_PAGE found sets the state: active means level
 						   // selection, inactive means group selection.
-						   if(obj.name=="Level_PAGE" && obj.activeSelf==true && !levelPageActive) { // we are in Level-Selection
+						   if(obj.name=="Level_PAGE" && obj.activeSelf==true && !levelPageFound) { // we are in Level-Selection
 							  if(printDebug==true) Debug.Log("---- We are in Levels Selection! -- "+obj.activeSelf);
 							  gotLevelSelectionActive= true;
 							  gotLevelGroupSelectionActive= false;
-							  levelPageActive= true;
+							  levelPageFound= true;
 						   }					   
-						   if(obj.name=="Level_PAGE" && obj.activeSelf==false && !levelPageActive) { // we are in Group-Selection
+						   if(obj.name=="Level_PAGE" && obj.activeSelf==false && !levelPageFound) { // we are in Group-Selection
 							  if(printDebug==true) Debug.Log("---- We are in Group Selection! -- "+obj.activeSelf);
 							  gotLevelSelectionActive= false;
 							  gotLevelGroupSelectionActive= true;
-							  levelPageActive= true;							  
+							  levelPageFound= true;							  
 						   }	
 					}
 				   
