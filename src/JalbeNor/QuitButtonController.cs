@@ -176,7 +176,7 @@ public class QuitButtonController : MonoBehaviour
 				   }
 				   
 				   bool gotActivated= false;
-				   bool gotEntryActivated= false;
+				   bool gotLevelManager= false;
 				   bool levelPageFound= false;
 				   bool gotLevelGroupSelectionActive= false;
 				   bool gotLevelSelectionActive= false;
@@ -190,7 +190,7 @@ public class QuitButtonController : MonoBehaviour
                               gotActivated= true;
 						   }	
 						   if(obj.name=="LEVEL_MANAGER") {
-						      gotEntryActivated= true;
+						      gotLevelManager= true;
 						   }
 						   // Only the first Level_PAGE found sets the state: active means level
 						   // selection, inactive means group selection.
