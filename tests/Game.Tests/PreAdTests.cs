@@ -615,7 +615,7 @@ public class PreAdTests : IDisposable
 		VideoCaller caller = ShowInterstitial("qualatrainterstitial");
 		UseProxy(FreePort());   // the network is gone: its page's redirect fails
 		Engine.ClickAt(new Vector2(100, 300));
-		Assert.True(Until(() => !KCNetwork.KCOnline(), 120));
+		Assert.True(Until(() => !KCNetwork.KCOnline()));
 		Engine.Key(KeyCode.Escape);
 		Assert.True(Until(() => caller.answers.Count > 0, 60));
 		Assert.Equal(new[] { true }, caller.answers);
